@@ -1,0 +1,95 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace BaiduRest {
+    /// <summary>
+    /// Drives the GLMicController state cycle NONE → LISTEN → RECORD → PLAY → LISTEN each frame and
+    /// shows its status, volume and recorded seconds.
+    /// </summary>
+    public class GLIptController : MonoBehaviour
+    {
+        public GLMicController _micctl;
+        public Text statusTxt;
+        public Text volumeTxt;
+        public Text RecTimeTxt;
+
+        // Use this for initialization
+        void Start()
+        {
+            _micctl = GameObject.FindObjectOfType<GLMicController>();
+        }
+
+        void ProcessMicCtl()
+        {
+            if (_micctl == null)
+            {return;}
+
+            // Always false here, so the listen and record transitions always run.
+            bool isTapOnScreen = false;
+
+            switch (_micctl._Status)
+            {
+                case GLMicController.StatusEnum.NONE:
+                    if (!isTapOnScreen)
+                    {
+                        // Listening starts again with the same 0.3 argument used after playback.
+                        _micctl.MStartListen(0.3f);
+                    }
+                    
+                    break;
+
+                case GLMicController.StatusEnum.LISTEN:
+                    {
+               
+                        if (!isTapOnScreen)
+                        {
+                            if (_micctl.IsFromListenToRecord())
+                            {
+                                _micctl.MStartRecord();
+                            }
+                       
+                        }
+
+                    }
+                    break;
+
+                case GLMicController.StatusEnum.RECORD:
+                    if (_micctl.IsFromRecordToPlay())
+                    {
+                        _micctl.MStartPlay();
+                    }
+                    break;
+
+                case GLMicController.StatusEnum.PLAY:
+                    if (_micctl.IsFromPlayToListen())
+                    {
+                        _micctl.MStartListen(0.3f);
+                    }
+                    break;
+            }
+        }
+        void LateUpdate()
+        {
+
+            ProcessMicCtl();
+
+            // Unlike ProcessMicCtl this does not check _micctl for null, so a missing
+            // GLMicController throws here every frame.
+            statusTxt.text = _micctl._Status.ToString();
+            volumeTxt.text = _micctl._AvgVol.ToString();
+            RecTimeTxt.text = _micctl._Had_Rec_Secs.ToString();
+
+        }
+        /// <summary>
+        /// Stops the mic controller; the next frame sees its status and carries the cycle on from
+        /// there.
+        /// </summary>
+        public void ResetCharaterAction()
+        {
+            if (_micctl != null)
+            {
+                _micctl.MStop();
+            }
+        }
+    }
+}

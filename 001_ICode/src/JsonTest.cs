@@ -1,0 +1,51 @@
+using UnityEngine;
+using System.IO;
+public class JsonTest : MonoBehaviour
+{
+    public JsonTest()
+    {
+        
+    }
+    
+    /// <summary>
+    /// Reads Command.json from the Resources folder under Application.dataPath. Returns null when
+    /// the file is missing or empty, or the parsed CommanList otherwise.
+    /// </summary>
+    public static CommanList LoadJsonFromFile()
+    {
+        if (!File.Exists(Application.dataPath + "/Resources/Command.json"))
+        {
+            return null;
+        }
+
+        // The reader is not disposed, so the file handle stays open until it is collected.
+        StreamReader r = new StreamReader(Application.dataPath + "/Resources/Command.json");
+
+        if (r == null)
+        {
+            return null;
+        }
+
+        string json = r.ReadToEnd();
+        Debug.Log("json = " + json);
+
+        if (json.Length > 0)
+        {
+            CommanList item = JsonUtility.FromJson<CommanList>(json);
+            return item;
+        }
+        else
+        {
+            return null;
+        }
+    }
+    public void ButtonClicked()
+    {
+
+        CommanList item = LoadJsonFromFile();
+        if (item != null)
+        {
+            item.PrintText();
+        }
+    }
+}
