@@ -57,7 +57,7 @@ public class EnglishStudyManager : MonoBehaviour
         }
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
         if (isStudyWord)
         {

@@ -919,7 +919,7 @@ public class PlayerAniController : MonoBehaviour
         {
             if (PLayerStateManager.instance.GetCurrentRoom() == PLayerStateManager.Room.LivingRoom)
                 PLayerStateManager.instance.ChangeValueIntelligence(5f, true);
-            else if (PLayerStateManager.instance.GetCurrentRoom() == PLayerStateManager.Room.Kitchen)
+            else if (PLayerStateManager.instance.GetCurrentRoom() == PLayerStateManager.Room.Kitchenroom)
                 PLayerStateManager.instance.ChangeValueHappy(5f, true);
         }
     }

@@ -378,11 +378,7 @@ public class TextToSpeech : MonoBehaviour
     {
     }
 
-    /// <summary>
-    /// Unity invokes only a method named OnDestroy, so this unsubscribe and shutdown is not run by
-    /// the engine.
-    /// </summary>
-    void OnDestory()
+    void OnDestroy()
     {
         textToSpeechPlugin.OnInit -= OnInit;
         textToSpeechPlugin.OnChangeLocale -= OnSetLocale;

@@ -8,7 +8,7 @@ namespace BaiduRest {
     /// </summary>
     public class GLIptController : MonoBehaviour
     {
-        public GLMicController _micctl;
+        public EnglishGLMicController _micctl;
         public Text statusTxt;
         public Text volumeTxt;
         public Text RecTimeTxt;
@@ -16,7 +16,7 @@ namespace BaiduRest {
         // Use this for initialization
         void Start()
         {
-            _micctl = GameObject.FindObjectOfType<GLMicController>();
+            _micctl = GameObject.FindObjectOfType<EnglishGLMicController>();
         }
 
         void ProcessMicCtl()
@@ -29,7 +29,7 @@ namespace BaiduRest {
 
             switch (_micctl._Status)
             {
-                case GLMicController.StatusEnum.NONE:
+                case EnglishGLMicController.StatusEnum.NONE:
                     if (!isTapOnScreen)
                     {
                         // Listening starts again with the same 0.3 argument used after playback.
@@ -38,7 +38,7 @@ namespace BaiduRest {
                     
                     break;
 
-                case GLMicController.StatusEnum.LISTEN:
+                case EnglishGLMicController.StatusEnum.LISTEN:
                     {
                
                         if (!isTapOnScreen)
@@ -53,14 +53,14 @@ namespace BaiduRest {
                     }
                     break;
 
-                case GLMicController.StatusEnum.RECORD:
+                case EnglishGLMicController.StatusEnum.RECORD:
                     if (_micctl.IsFromRecordToPlay())
                     {
                         _micctl.MStartPlay();
                     }
                     break;
 
-                case GLMicController.StatusEnum.PLAY:
+                case EnglishGLMicController.StatusEnum.PLAY:
                     if (_micctl.IsFromPlayToListen())
                     {
                         _micctl.MStartListen(0.3f);

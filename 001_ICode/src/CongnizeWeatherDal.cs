@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CongnizeWeatherDal : MonoBehaviour
+{
+    public void CloseWeather()
+    {
+        throw new System.NotImplementedException();
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Holder type of a BubbleManager field; the bubble shooter uses none of its members.
+/// </summary>
+public class MonsterAnimMashineController
+{
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MoveBone : MonoBehaviour
+{
+    public void StartMove()
+    {
+        throw new System.NotImplementedException();
+    }
+
+    public void Stop()
+    {
+        throw new System.NotImplementedException();
+    }
+}

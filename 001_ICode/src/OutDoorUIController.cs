@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class OutDoorUIController : MonoBehaviour
+{
+    public static OutDoorUIController instance;
+}

@@ -1,0 +1,11 @@
+public enum PlayerListenStatus
+{
+    Idle,
+    Chat,
+    Singing,
+    TallStory,
+    Dancing,
+    Cognize,
+    Repeat,
+    PlayerAction
+}

@@ -1,0 +1,6 @@
+public enum ReadSpeed
+{
+    slow,
+    middle,
+    fast
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class StoryData
+{
+    public string name;
+    public string story;
+}

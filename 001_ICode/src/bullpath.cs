@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Scene component that BubbleManager looks up; the bubble shooter uses none of its members.
+/// </summary>
+public class bullpath : MonoBehaviour
+{
+}

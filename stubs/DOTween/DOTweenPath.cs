@@ -1,0 +1,24 @@
+// Stand-in for DOTween Pro's DOTweenPath component (Demigiant): a waypoint path tween made on Awake.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public class DOTweenPath : MonoBehaviour
+    {
+        public float duration = 1f;
+        public float delay;
+        public Ease easeType = Ease.OutQuad;
+        public PathType pathType = PathType.CatmullRom;
+        public bool autoPlay = true;
+        public bool autoKill = true;
+        public List<Vector3> wps = new List<Vector3>();
+        public Tween tween;
+
+        void Awake()
+        {
+            tween = transform.DOPath(wps.ToArray(), duration, pathType, PathMode.Full3D).SetDelay(delay).SetEase(easeType).SetAutoKill(autoKill);
+            tween.playing = autoPlay;
+        }
+    }
+}

@@ -1,0 +1,106 @@
+// Stand-in for Stan's Google Mobile Ad plugin: interstitials load on the next frame, are shown and printed; banners are recorded.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public enum GADBannerSize { SMART_BANNER = 1 }
+
+public enum GADInAppResolution { RESOLUTION_FAILURE = 1 }
+
+public interface GoogleMobileAdBanner
+{
+    int id { get; }
+}
+
+public static class GoogleMobileAd
+{
+    class Banner : GoogleMobileAdBanner
+    {
+        public int id { get; set; }
+        public TextAnchor anchor;
+        public GADBannerSize size;
+    }
+
+    public static event Action OnInterstitialLoaded, OnInterstitialOpened;
+    /// <summary>Raised when the player asks for an in-app purchase inside an ad (host: HostInAppRequest).</summary>
+    public static event Action<string> OnAdInAppRequest;
+
+    public static bool IsInited { get; private set; }
+    public static bool InterstitialReady { get; private set; }
+    public static int InterstitialsShown { get; private set; }
+    public static GADInAppResolution? LastInAppResolution { get; private set; }
+    public static readonly Dictionary<int, GoogleMobileAdBanner> Banners = new Dictionary<int, GoogleMobileAdBanner>();
+    static bool loading, showWhenLoaded;
+    static int nextBannerId;
+
+    static GoogleMobileAd()
+    {
+        EngineHost.OnReset += () =>
+        {
+            IsInited = InterstitialReady = loading = showWhenLoaded = false;
+            InterstitialsShown = nextBannerId = 0;
+            LastInAppResolution = null;
+            Banners.Clear();
+            OnInterstitialLoaded = OnInterstitialOpened = null;
+            OnAdInAppRequest = null;
+        };
+        EngineHost.OnFrame += dt => Frame();
+    }
+
+    public static void Init() { IsInited = true; }
+
+    /// <summary>Loads an interstitial and shows it once loaded.</summary>
+    public static void StartInterstitialAd()
+    {
+        LoadInterstitialAd();
+        showWhenLoaded = IsInited;
+    }
+
+    public static void LoadInterstitialAd()
+    {
+        if (IsInited) loading = true;
+    }
+
+    static void ShowInterstitialAd()
+    {
+        if (!InterstitialReady) return;
+        InterstitialReady = false;
+        InterstitialsShown++;
+        Debug.Log("[Ad] interstitial");
+        OnInterstitialOpened?.Invoke();
+    }
+
+    static void Frame()
+    {
+        if (!loading) return;
+        loading = false;
+        InterstitialReady = true;
+        OnInterstitialLoaded?.Invoke();
+        if (showWhenLoaded)
+        {
+            showWhenLoaded = false;
+            ShowInterstitialAd();
+        }
+    }
+
+    public static GoogleMobileAdBanner CreateAdBanner(TextAnchor anchor, GADBannerSize size)
+    {
+        Banner b = new Banner { id = ++nextBannerId, anchor = anchor, size = size };
+        Banners[b.id] = b;
+        Debug.Log("[Ad] banner " + b.id + " " + anchor + " " + size);
+        return b;
+    }
+
+    public static void DestroyBanner(int id)
+    {
+        if (Banners.Remove(id)) Debug.Log("[Ad] banner " + id + " removed");
+    }
+
+    public static void HostInAppRequest(string productId) { OnAdInAppRequest?.Invoke(productId); }
+
+    public static void RecordInAppResolution(GADInAppResolution resolution)
+    {
+        LastInAppResolution = resolution;
+        Debug.Log("[Ad] in-app " + resolution);
+    }
+}
