@@ -138,6 +138,23 @@ public class BubbleTests
     }
 
     [Fact]
+    public void TimerLevelIsWonByItsTargetOrLostWhenTimeIsUp()
+    {
+        BubbleManager m = Play(5);
+        Assert.Equal("20", m.ShootBallNumber.text);
+        EngineHost.Run(5f);
+        Assert.Equal("15", m.ShootBallNumber.text);
+        Shoot(m, 0, 2);
+        Assert.True(Shown("Panelwin"));
+        Assert.Equal(4, m._grid.Count);
+        Assert.Equal(1, Singleton<GameDataManager>.Instance.getLevelStar(5));
+        m.OnRetry();
+        EngineHost.Run(20.2f);
+        Assert.True(Shown("Panellose"));
+        Assert.Equal("0", m.ShootBallNumber.text);
+    }
+
+    [Fact]
     public void MoveBubbleGridCountsTheTurningBoard()
     {
         BubbleManager m = Play(3);

@@ -136,6 +136,11 @@ public class RepeatTests
         var (first, last) = Loud(mic.AudioSouceSet.clip);
         Assert.InRange(first, 4700, 5000);
         Assert.InRange(last - first, 9700, 10000);
+        EngineHost.Run(1f);
+        Assert.Equal("PLAY", ui.statusTxt.text);   // nothing plays the take back, so PLAY holds
+        ui.ResetCharaterAction();
+        EngineHost.Step();
+        Assert.Equal("LISTEN", ui.statusTxt.text);
     }
 
     [Fact]
@@ -245,23 +250,35 @@ public class RepeatTests
         EngineHost.Step(0.004f);   // 40 samples recorded
         EngineHost.Step(0.004f);   // 80
         Assert.Equal("Idle", label.text);
+        repeat.currentState = RepeatStateMachine.AnimalsStates.Idle;   // the same state again: no new recording
+        Assert.Equal(80, Microphone.GetPosition(null));
         EngineHost.Step(0.004f);   // 120: the loud tone counts
         Assert.Equal("Listen", label.text);
     }
+
+    static Salsa2D Face2D(AudioClip clip, Sprite[] sprites)
+    {
+        var go = new GameObject("Face2D");
+        go.SetActive(false);
+        var salsa = go.AddComponent<Salsa2D>();
+        salsa.spriteRenderer = go.GetComponent<SpriteRenderer>();
+        salsa.audioSrc = go.GetComponent<AudioSource>();
+        salsa.audioSrc.playOnAwake = false;
+        salsa.audioSrc.clip = clip;
+        (salsa.sayRestSprite, salsa.saySmallSprite, salsa.sayMediumSprite, salsa.sayLargeSprite) = (sprites[0], sprites[1], sprites[2], sprites[3]);
+        go.SetActive(true);
+        return salsa;
+    }
+
+    static Sprite[] Sprites() => new[] { new Sprite("rest"), new Sprite("small"), new Sprite("medium"), new Sprite("large") };
 
     [Fact]
     public void SalsaPicksTheShapeAndSpriteByTriggerBand()
     {
         EngineHost.Reset();
         var salsa3 = Face(Clip(1f, 0.8f), out _);
-        var go = new GameObject("Face2D");
-        go.SetActive(false);
-        var salsa2 = go.AddComponent<Salsa2D>();
-        salsa2.spriteRenderer = go.GetComponent<SpriteRenderer>();
-        salsa2.audioSrc = go.GetComponent<AudioSource>();
-        var sprites = new[] { new Sprite("rest"), new Sprite("small"), new Sprite("medium"), new Sprite("large") };
-        (salsa2.sayRestSprite, salsa2.saySmallSprite, salsa2.sayMediumSprite, salsa2.sayLargeSprite) = (sprites[0], sprites[1], sprites[2], sprites[3]);
-        go.SetActive(true);
+        var sprites = Sprites();
+        var salsa2 = Face2D(Clip(1f, 0.8f), sprites);
         EngineHost.Step();
         string[] says = { "Rest", "Small", "Medium", "Large" };
         float[] averages = { 0.00049f, 0.0005f, 0.003f, 0.0055f };
@@ -279,8 +296,8 @@ public class RepeatTests
 
     public class Listener : MonoBehaviour
     {
-        public List<bool> heard = new List<bool>();
-        void Salsa_OnTalkStatusChanged(SalsaStatus status) => heard.Add(status.isTalking);
+        public List<string> heard = new List<string>();
+        void Salsa_OnTalkStatusChanged(SalsaStatus status) => heard.Add(status.talkerName + " " + status.isTalking + " " + status.clipName);
     }
 
     [Fact]
@@ -288,13 +305,15 @@ public class RepeatTests
     {
         EngineHost.Reset();
         var listener = new GameObject("Listener").AddComponent<Listener>();
-        var salsa = Face(Clip(0.5f, 0.8f), out _);
-        salsa.broadcast = true;
-        salsa.broadcastReceivers = new[] { listener.gameObject };
+        var salsa3 = Face(Clip(0.5f, 0.8f), out _);
+        var salsa2 = Face2D(Clip(0.5f, 0.8f), Sprites());
+        salsa3.broadcast = salsa2.broadcast = true;
+        salsa3.broadcastReceivers = salsa2.broadcastReceivers = new[] { listener.gameObject };
         EngineHost.Run(0.5f);
         Assert.Empty(listener.heard);
-        salsa.Play();
+        salsa3.Play();
+        salsa2.Play();
         EngineHost.Run(2f);
-        Assert.Equal(new[] { true, false }, listener.heard);
+        Assert.Equal(new[] { "Face True hello", "Face2D True hello", "Face False hello", "Face2D False hello" }, listener.heard);
     }
 }

@@ -8,7 +8,7 @@ public class AIGLMicController : EnglishGLMicController
     /// </summary>
     public bool isRepeat()
     {
-        throw new System.NotImplementedException();
+        return AudioSouceSet && AudioSouceSet.clip;
     }
 
     public void PlayerLCon_EndOfListen()

@@ -5,8 +5,11 @@ using UnityEngine;
 
 /// <summary>
 /// The play of the bubble shooter: levels, aiming and shots, parking, popping and dropping, and the end.
-/// Level files are Resources text "bubblelevel{n}": lines "key values" (type, add, shots, queue, time,
-/// target, stars), then "grid" and one line per row, one token per cell ("-" empty, else the type).
+/// A level is the text Resources/bubblelevel{n}: "key values" lines, namely type (game type: 0 shots,
+/// 1 timer, 6 pressing board), add (board of LevelsMove file leveldataadd{n}: 1 turning, 2 fixed),
+/// shots, queue (types of the first shots), time (seconds), target (bubbles to clear in the timer
+/// mode), stars (scores of 1, 2 and 3 stars); then "grid" and a line per row, a token per cell
+/// ("-" empty, else the Bubble.Type number).
 /// </summary>
 public partial class BubbleManager
 {
@@ -727,7 +730,12 @@ public partial class BubbleManager
         EndGame();
         int level = CommonDataBubble.level_number;
         int score = (int)CommonDataBubble.current_Fraction;
-        int stars = score >= _starScores[2] ? 3 : score >= _starScores[1] ? 2 : 1;
+        int stars = 0;
+        foreach (int needed in _starScores)
+        {
+            stars += score >= needed ? 1 : 0;
+        }
+        stars = Math.Max(1, stars);
         CommonDataBubble.current_game_star = stars;
         CommonDataBubble.max_Fraction = Math.Max(CommonDataBubble.max_Fraction, score);
         for (int i = 1; i <= 3; i++)
@@ -737,6 +745,7 @@ public partial class BubbleManager
         WinLabelscore.text = score.ToString();
         planwin.SetActive(true);
         PlaySound(win);
+        Debug.Log("[Bubbles] level " + level + " won: score " + score + ", " + stars + " stars");
         Singleton<GameDataManager>.Instance.SaveLevel(level, stars);
         PushUserData push = Singleton<PushUserData>.Instance;
         push.PushLevelMessage(level);
@@ -744,7 +753,6 @@ public partial class BubbleManager
         push.PushLevelStarMessage();
         push.ShootBubbles();
         push.Leaderboards();
-        Debug.Log("[Bubbles] level " + level + " won: score " + score + ", " + stars + " stars");
     }
 
     private void Lose(string reason)

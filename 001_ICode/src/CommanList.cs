@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 [System.Serializable]
 public class CommanList
@@ -8,8 +9,17 @@ public class CommanList
     /// </summary>
     public static List<CommandData> commands = new List<CommandData>();
 
+    /// <summary>
+    /// The commands of Command.json, as JsonTest.LoadJsonFromFile reads them.
+    /// </summary>
+    public CommandData[] commandList;
+
     public void PrintText()
     {
-        throw new System.NotImplementedException();
+        foreach (CommandData item in commandList)
+        {
+            Debug.Log("[Command] \"" + item.instruction + "\" " + item.actionType + " on " + item.scriptGameObject
+                + (string.IsNullOrEmpty(item.ReactionName) ? "" : "." + item.ReactionName) + ": " + string.Join(" / ", item.reply));
+        }
     }
 }

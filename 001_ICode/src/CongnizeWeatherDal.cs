@@ -1,9 +1,12 @@
 using UnityEngine;
 
+/// <summary>
+/// The Dalmatian's weather panel, closed when the pet changes room.
+/// </summary>
 public class CongnizeWeatherDal : MonoBehaviour
 {
     public void CloseWeather()
     {
-        throw new System.NotImplementedException();
+        gameObject.SetActive(false);
     }
 }

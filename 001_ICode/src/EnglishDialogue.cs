@@ -133,5 +133,6 @@ public class EnglishDialogue : MonoBehaviour
 
     public void SpeakOut(string str, string id = "test-utteranceId")
     {
+        _eGLMic.esm.SpeakOut(str, id);
     }
 }

@@ -8,7 +8,7 @@ public static class G
     public const int moverows = 7;
     public const int movecols = 7;
     public static int rowsMoveData;
-    public const int GameMaxLevel = 4;
+    public const int GameMaxLevel = 5;
     public const float radius = 32f;
     public const float bubbleSpeed = 16f;
     public const int effect_boom2 = 1;

@@ -1,28 +1,85 @@
+using DG.Tweening;
 using UnityEngine;
 
+/// <summary>
+/// A room camera that the player drags sideways, within Range of its start position.
+/// </summary>
 public class LivingRoomCameraController : MonoBehaviour
 {
     public static LivingRoomCameraController main;
     public static bool isDrag;
-    public bool CanMove;
+    public bool CanMove = true;
 
+    const float Range = 3f;
+    const float PixelsPerUnit = 200f;
+    Vector3 startPosition;
+    bool stopped;
+    bool scripted;
+    bool pressed;
+    float lastX;
+
+    void Awake()
+    {
+        startPosition = transform.position;
+    }
+
+    void OnEnable()
+    {
+        main = this;
+    }
+
+    void Update()
+    {
+        if (Input.GetMouseButtonDown(0))
+        {
+            pressed = true;
+            lastX = Input.mousePosition.x;
+        }
+        if (pressed && Input.GetMouseButton(0))
+        {
+            float dx = Input.mousePosition.x - lastX;
+            lastX = Input.mousePosition.x;
+            if (dx != 0f && CanMove && !stopped && !scripted)
+            {
+                isDrag = true;
+                transform.DOKill();
+                Vector3 p = transform.position;
+                p.x = Mathf.Clamp(p.x - dx / PixelsPerUnit, startPosition.x - Range, startPosition.x + Range);
+                transform.position = p;
+            }
+        }
+        if (Input.GetMouseButtonUp(0))
+        {
+            pressed = false;
+            isDrag = false;
+        }
+    }
+
+    /// <summary>
+    /// Held while a panel such as the furniture one is open.
+    /// </summary>
     public void StopCameraMove(bool stop)
     {
-        throw new System.NotImplementedException();
+        stopped = stop;
     }
 
     public void MoveInitPostion()
     {
-        throw new System.NotImplementedException();
+        transform.DOKill();
+        transform.DOMove(startPosition, 0.5f);
     }
 
     public void MoveInitPostionIm()
     {
-        throw new System.NotImplementedException();
+        transform.DOKill();
+        transform.position = startPosition;
     }
 
+    /// <summary>
+    /// True while a scripted move (the giraffe's drink) owns the camera.
+    /// </summary>
     public void SetCameraState(bool state)
     {
-        throw new System.NotImplementedException();
+        scripted = state;
     }
 }

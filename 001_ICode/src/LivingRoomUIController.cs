@@ -71,14 +71,17 @@ public class LivingRoomUIController : MonoBehaviour
     //实现抚摸拉布拉多的功能
     public void ClickLabrador()
     {
+        FindObjectOfType<PlayerAniController>().ClickPartsAni(5);
     }
     //实现抚摸猫的功能
     public void ClickCat()
     {
+        FindObjectOfType<PlayerAniController>().ClickPartsAni(5);
     }
     //实现抚摸吉娃娃的功能
     public void ClickChihuahua()
     {
+        FindObjectOfType<PlayerAniController>().ClickPartsAni(5);
     }
     public void GoToSmallGame()
     {

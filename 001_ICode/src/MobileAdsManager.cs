@@ -1,12 +1,36 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
+/// <summary>
+/// Interstitials of the room and menu scenes on Google Mobile Ad, kept across scenes: one is loaded at start and again
+/// after each show.
+/// </summary>
 public class MobileAdsManager : MonoBehaviour
 {
     public static MobileAdsManager main;
 
+    void Awake()
+    {
+        if (main && main != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        main = this;
+        DontDestroyOnLoad(gameObject);
+        if (!GoogleMobileAd.IsInited)
+        {
+            GoogleMobileAd.Init();
+        }
+        if (!GoogleMobileAd.InterstitialReady)
+        {
+            GoogleMobileAd.LoadInterstitialAd();
+        }
+    }
+
     public bool IsInterstitialReady()
     {
-        throw new System.NotImplementedException();
+        return GoogleMobileAd.InterstitialReady;
     }
 
     /// <summary>
@@ -14,11 +38,22 @@ public class MobileAdsManager : MonoBehaviour
     /// </summary>
     public void ShowInterstitialAds(string sceneName = null)
     {
-        throw new System.NotImplementedException();
+        if (IsInterstitialReady())
+        {
+            GoogleMobileAd.ShowInterstitialAd();
+            GoogleMobileAd.LoadInterstitialAd();
+        }
+        if (!string.IsNullOrEmpty(sceneName))
+        {
+            SceneManager.LoadScene(sceneName);
+        }
     }
 
     public void OnDestroy()
     {
-        throw new System.NotImplementedException();
+        if (main == this)
+        {
+            main = null;
+        }
     }
 }

@@ -26,6 +26,10 @@ public class ReplacFurnitureReaction : Reaction
         }
         // Applies the saved look as soon as the reaction is initialised.
         ShowSelecttagObj();
+        if (uifurniturebutton_source)
+        {
+            InitFurnitureButton();
+        }
     }
 
     void InitFurnitureButton()

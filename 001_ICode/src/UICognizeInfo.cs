@@ -1,16 +1,25 @@
 using UnityEngine;
 
+/// <summary>
+/// The panel that shows a looked-up fact while the pet reads it out.
+/// </summary>
 public class UICognizeInfo : MonoBehaviour
 {
     public static UICognizeInfo instance;
+    public TextToSpeech TTS;
+
+    void Awake()
+    {
+        instance = this;
+    }
 
     public static UICognizeInfo Instance()
     {
-        throw new System.NotImplementedException();
+        return instance;
     }
 
     public bool IsCognizeSpeak()
     {
-        throw new System.NotImplementedException();
+        return gameObject.activeInHierarchy && TTS && TTS.IsSpeaking();
     }
 }

@@ -178,6 +178,12 @@ public class UIFurnitureInfo : MonoBehaviour
 
     public void ButtonBuy()
     {
-
+        FurnitureData data = replacefurniture.furnituredatas[current_tag];
+        if (PlayerPrefsKey.GetGameCoins() >= data.furniture_price)
+        {
+            PlayerPrefsKey.AddGameCoins(-data.furniture_price);
+            data.SetFurnitureIsUnlock();
+            ReplaceFurniture();
+        }
     }
 }

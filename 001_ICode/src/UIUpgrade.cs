@@ -1,11 +1,20 @@
 using UnityEngine;
 
+/// <summary>
+/// The level-up panel.
+/// </summary>
 public class UIUpgrade : MonoBehaviour
 {
     public static UIUpgrade instance;
+    public GameObject panel;
+
+    void Awake()
+    {
+        instance = this;
+    }
 
     public static void Show()
     {
-        throw new System.NotImplementedException();
+        instance.panel.SetActive(true);
     }
 }

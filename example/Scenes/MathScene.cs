@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -15,12 +17,12 @@ public static class MathScene
         public void Report()
         {
             MathKnowledge m = GetComponent<MathKnowledge>();
-            string shown = "";
-            foreach (GameObject go in GameObject.FindGameObjectsWithTag("NumberKnow"))
-                shown += " " + go.name + "@" + go.transform.position.x.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture);
-            Debug.Log("[Math] " + m.CurrentLevel + " progress " + m.Progress.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)
+            string key = m.CurrentLevel == MathKnowledge.Level.LevelLearn ? "LearnNumberLevel" : m.CurrentLevel == MathKnowledge.Level.LevelTest ? "TestNumberLevel" : "ArithmeticLevel";
+            string shown = string.Join(" ", GameObject.FindGameObjectsWithTag("NumberKnow").OrderBy(g => -g.transform.position.y).ThenBy(g => g.transform.position.x)
+                .Select(g => g.name.Replace("(Clone)", "") + "@" + g.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture)));
+            Debug.Log("[Math] " + m.CurrentLevel + " level " + PlayerPrefs.GetInt(key, 0) + " progress " + m.Progress.value.ToString("0.##", CultureInfo.InvariantCulture)
                 + (m.AddObj.gameObject.activeSelf ? " plus" : "") + (m.MinusObj.gameObject.activeSelf ? " minus" : "")
-                + (m.MoveCoin.activeSelf ? " coin" : "") + (m.LearnGuide.activeSelf ? " guide" : "") + " shown:" + shown);
+                + (m.MoveCoin.activeSelf ? " coin" : "") + (m.LearnGuide.activeSelf ? " guide" : "") + " shown: " + shown);
         }
     }
 

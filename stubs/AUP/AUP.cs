@@ -81,7 +81,7 @@ namespace AUP
         public void EnablePartialResult(bool enable) { partial = enable; }
         public void EnableModal(bool enable) { modal = enable; }
 
-        /// <summary>Starts (or restarts) listening; results come as comma-separated alternatives.</summary>
+        /// <summary>Starts (or restarts) listening; onResults gets the phrase heard (the format of comma-separated alternatives).</summary>
         public void StartListeningWithHackExtraLanguage(int maxResults, string locale)
         {
             MaxResults = maxResults;

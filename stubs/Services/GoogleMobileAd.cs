@@ -61,7 +61,7 @@ public static class GoogleMobileAd
         if (IsInited) loading = true;
     }
 
-    static void ShowInterstitialAd()
+    public static void ShowInterstitialAd()
     {
         if (!InterstitialReady) return;
         InterstitialReady = false;

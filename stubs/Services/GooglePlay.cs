@@ -55,7 +55,7 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
         GPAchievement a = Record(achievementId);
         a.CurrentSteps = a.TotalSteps > 0 ? Mathf.Min(numSteps, a.TotalSteps) : numSteps;
         Debug.Log("[PlayGames] steps " + achievementId + " " + a.CurrentSteps + (a.TotalSteps > 0 ? "/" + a.TotalSteps : ""));
-        if (a.TotalSteps > 0 && a.CurrentSteps >= a.TotalSteps) a.Unlocked = true;
+        if (a.TotalSteps > 0 && a.CurrentSteps >= a.TotalSteps) UnlockAchievementById(achievementId);
     }
 
     public void UnlockAchievementById(string achievementId)
