@@ -21,7 +21,7 @@ public class AssistantTests : IDisposable
         Console.SetOut(stdout);
     }
 
-    static CommandData Cmd(string instruction, PlayerListenStatus type, string obj, string reply, string reaction = "")
+    internal static CommandData Cmd(string instruction, PlayerListenStatus type, string obj, string reply, string reaction = "")
     {
         return new CommandData { instruction = instruction, actionType = type, scriptGameObject = obj, reply = new[] { reply }, ReactionName = reaction };
     }
@@ -45,13 +45,12 @@ public class AssistantTests : IDisposable
         return a;
     }
 
-    // The pet, the assistant and every action, as the scene sets them; then 2.5 s: greeting and listening.
-    void Build(CommandData[] commands, bool chat = true)
+    // The giraffe "Pet" in the kitchen (animator, BaiduSTT, AIGLMicController) and the "Assistant" (PlayerListenController with
+    // its ICode "Reply", the commands, recognizer and speech), both inactive.
+    internal static PlayerListenController Assistant(string locale, CommandData[] commands)
     {
-        Console.SetOut(printed);
-        PlayerPrefsKey.Locale = "en";
+        PlayerPrefsKey.Locale = locale;
         PlayerPrefsKey.isStartGame = true;
-        PlayerPrefsKey.isBotInited = false;
         CommanList.commands.Clear();
         GameObject pet = new GameObject("Pet"), go = new GameObject("Assistant");
         pet.SetActive(false);
@@ -60,17 +59,27 @@ public class AssistantTests : IDisposable
         PlayerAniController ani = pet.AddComponent<PlayerAniController>();
         ani.CurrentPlayerType = PlayerAniController.PlayerType.Giraffe;
         ani.CurrentScene = PlayerAniController.SceneType.Kitchen;
-        ani.AudioSet = pet.AddComponent<AudioSource>();
-        pet.AddComponent<BaiduSTT>();
+        pet.AddComponent<BaiduSTT>().url = SpeechServer.Start().Url;
         go.AddComponent<ICodeBehaviour>().stateMachine.AddVariable(new FsmVariable { Name = "Reply" });
-        pl = go.AddComponent<PlayerListenController>();
+        PlayerListenController pl = go.AddComponent<PlayerListenController>();
         go.AddComponent<PlayerListenCommands>().commands = commands;
         pl.STT = go.AddComponent<SpeechToText>();
         pl.TTS = go.AddComponent<TextToSpeech>();
         pl._micctl = pet.AddComponent<AIGLMicController>();
         pl._Aniset = ani;
-        pl.inititives = new[] { new InititiveData { prompt = "P1" }, new InititiveData { prompt = "P2" }, new InititiveData { prompt = "P3" } };
         pl.speechTimeout = new[] { "Still there?" };
+        return pl;
+    }
+
+    // The pet, the assistant and every action, as the scene sets them; then 2.5 s: greeting and listening.
+    void Build(CommandData[] commands, bool chat = true)
+    {
+        Console.SetOut(printed);
+        PlayerPrefsKey.isBotInited = false;
+        pl = Assistant("en", commands);
+        GameObject pet = pl._Aniset.gameObject, go = pl.gameObject;
+        pl._Aniset.AudioSet = pet.GetComponent<AudioSource>();
+        pl.inititives = new[] { new InititiveData { prompt = "P1" }, new InititiveData { prompt = "P2" }, new InititiveData { prompt = "P3" } };
         pl.StopActionButton = new GameObject("Stop").AddComponent<UIButton>();
         song = Action<SingSong>("SingSong", pl);
         song.source = song.gameObject.AddComponent<AudioSource>();
@@ -111,7 +120,7 @@ public class AssistantTests : IDisposable
     static bool Listening { get { return SpeechPlugin.GetInstance().IsListening; } }
     int Reply { get { return (int)pl.behaviour.stateMachine.GetVariable("Reply").Value; } }
 
-    static void Until(Func<bool> done, float seconds = 20f)
+    internal static void Until(Func<bool> done, float seconds = 20f)
     {
         for (float end = Time.time + seconds; !done() && Time.time < end;)
             EngineHost.Step();

@@ -84,6 +84,26 @@ public class HomeTests
     }
 
     [Fact]
+    public void GiraffeBuildHandsTheVoiceControllerTheRoomsPet()
+    {
+        Open("home");
+        EngineHost.bundleIdentifier = "com.example.giraffe";
+        UIHUD hud = UIHUD.instance;
+        hud.plc = AssistantTests.Assistant("en", new CommandData[0]);
+        hud.plc.gameObject.SetActive(true);
+        hud.SettingButton = new GameObject("Setting").transform;
+        PlayerAniController ani = hud.kitchen_player.AddComponent<PlayerAniController>();
+        ani.CurrentPlayerType = PlayerAniController.PlayerType.Giraffe;
+        ani.CurrentScene = PlayerAniController.SceneType.Kitchen;
+        AIGLMicController mic = hud.kitchen_player.AddComponent<AIGLMicController>();
+        EngineHost.Step();
+        hud.OpenKitchenScene();
+        EngineHost.bundleIdentifier = "com.example.labrador";
+        Assert.Same(ani, hud.plc._Aniset);
+        Assert.Same(mic, hud.plc._micctl);
+    }
+
+    [Fact]
     public void GuideStepsThroughTheRoomsToGameScene()
     {
         Open("guide");
@@ -155,6 +175,14 @@ public class HomeTests
         EngineHost.Step();
         Assert.Equal("home", Scene());
         Assert.Equal(3, Ads());
+        new GameObject("MathMenu").AddComponent<MathMenuUI>().GoToWhackMole();
+        EngineHost.Step();
+        Assert.Equal("WhackMole", Scene());
+        new GameObject("MathMenu").AddComponent<MathMenuUI>().BackToOutDoor();
+        EngineHost.Step();
+        Assert.Equal("GameScene", Scene());
+        Assert.Equal(5, Ads());
+        EngineHost.Step();
         UIHUD.instance.OpenKitchenScene();
         EngineHost.Step();
         Assert.Equal("120", KitchenUIController.Instance.CoinLabel.text);
@@ -169,7 +197,12 @@ public class HomeTests
         reaction.React(null);
         EngineHost.Step();
         Assert.Equal("SmallGamesScene", Scene());
-        Assert.Equal("home", PlayerPrefs.GetString("PreviousScene"));
+        Assert.Equal("GameScene", PlayerPrefs.GetString("PreviousScene"));
+        EngineHost.Step();
+        UnityEngine.Object.FindObjectOfType<CommonGamesControl>().LoadSmallGames("WhackMole");
+        EngineHost.Step();
+        Assert.Equal("WhackMole", Scene());
+        Assert.Contains("[Ad] video 14", output.ToString());
     }
 
     [Fact]

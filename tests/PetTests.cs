@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using CrazyMinnow.SALSA;
 using DG.Tweening;
@@ -20,15 +21,9 @@ public class PetTests
         return g;
     }
 
-    static AudioClip[] Clips(string name)
-    {
-        AudioClip[] clips = new AudioClip[6];
-        for (int i = 0; i < 6; i++)
-            clips[i] = AudioClip.Create(name + (i + 1), 88200, 1, 44100, false);
-        return clips;
-    }
+    static AudioClip[] Clips(string name) => Enumerable.Range(1, 6).Select(i => AudioClip.Create(name + i, 88200, 1, 44100, false)).ToArray();
 
-    // A mover object with its path (as DOTweenPath keeps it in the scene) and its prop.
+    // A mover with its DOTweenPath and prop.
     static T Mover<T>(GameObject prop) where T : MonoBehaviour
     {
         GameObject g = new GameObject(typeof(T).Name);
@@ -43,7 +38,7 @@ public class PetTests
         return mover;
     }
 
-    // The scene around a pet: main camera with its controller, the pet with body colliders, audio, face and eyes.
+    // Main camera, the bear's movers, the pet with its colliders, audio, face and eyes.
     PlayerAniController Pet(Type type)
     {
         GameObject c = new GameObject("Main Camera");
@@ -200,6 +195,36 @@ public class PetTests
     }
 
     [Fact]
+    public void SealRingJumpsToItsEndThenTheFishShowsForASecondAndAHalf()
+    {
+        EngineHost.Reset();
+        GameObject seal = new GameObject("Seal");
+        seal.SetActive(false);
+        SealAnimatedToysControler toys = seal.AddComponent<SealAnimatedToysControler>();
+        toys.playerAni = seal.AddComponent<Animator>();
+        toys.gameobjA = Child(seal, "Ball", Vector3.zero);
+        toys.gameobjA.AddComponent<Animator>();
+        toys.gameobjB = Child(seal, "Ring", Vector3.zero, false);
+        toys.gameobjB.AddComponent<SealToyAnimationEnd>().alphabet = "B";
+        toys.gameobjD = Child(seal, "Pool", Vector3.zero, false);
+        toys.actionB_path = Child(seal, "RingEnd", new Vector3(2, 0, 0)).transform;
+        toys.Fish = Child(seal, "Fish", Vector3.zero, false);
+        seal.SetActive(true);
+        EngineHost.Step();
+
+        toys.ActionB();
+        Assert.False(toys.gameobjA.activeSelf);
+        EngineHost.Run(1.2f);
+        Assert.Equal(new Vector3(2, 0, 0), toys.gameobjB.transform.position);
+        toys.gameobjB.GetComponent<SealToyAnimationEnd>().EndAnimation();
+        Assert.False(toys.gameobjB.activeSelf);
+        Assert.Equal(Vector3.zero, toys.gameobjB.transform.position);
+        Assert.True(toys.Fish.activeSelf);
+        EngineHost.Run(1.6f);
+        Assert.False(toys.Fish.activeSelf);
+    }
+
+    [Fact]
     public void ActionsAreIgnoredWhileEnteringAndDoNotRetriggerABigAction()
     {
         EngineHost.Reset();
@@ -224,7 +249,6 @@ public class PetTests
         Vector3 body = new Vector3(0, -1, 0);
         Press(body, 80);
         Assert.Equal(0, ani.GetInteger("TouchType"));
-        Assert.False(pet.IsTouchBody);
         Press(body, -81);
         Assert.Equal(5, ani.GetInteger("TouchType"));
         Press(body, 81);

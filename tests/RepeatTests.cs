@@ -112,10 +112,7 @@ public class RepeatTests
         go.SetActive(false);
         go.AddComponent<BaiduSTT>();
         var mic = go.AddComponent<EnglishGLMicController>();
-        var ui = new GameObject("MicPanel").AddComponent<BaiduRest.GLIptController>();
-        ui.statusTxt = new GameObject("Status").AddComponent<UnityEngine.UI.Text>();
-        ui.volumeTxt = new GameObject("Volume").AddComponent<UnityEngine.UI.Text>();
-        ui.RecTimeTxt = new GameObject("Seconds").AddComponent<UnityEngine.UI.Text>();
+        var ui = LocaleTests.Panel();
         go.SetActive(true);
 
         var seen = new List<string>();

@@ -38,7 +38,7 @@ public class KitchenUIController : MonoBehaviour {
     public void HideButtons()
     {
         if (BackOutButton)
-            BackOutButton.SetActive(true);
+            BackOutButton.SetActive(false);
     }
 
     public void ShowButtons()

@@ -15,7 +15,9 @@ public static class AssistantScene
     {
         public UIButton stop;
         public GameObject dancePanel;
+        public UnityEngine.UI.Text micStatus;
         bool stopShown, danceShown;
+        string micShown = "";
 
         void LateUpdate()
         {
@@ -29,6 +31,8 @@ public static class AssistantScene
                 danceShown = dancePanel.activeSelf;
                 Debug.Log("[UI] dance panel " + (danceShown ? "shown" : "hidden"));
             }
+            if (micStatus && micStatus.text != micShown)
+                Debug.Log("[UI] mic " + (micShown = micStatus.text));
         }
     }
 
@@ -68,8 +72,19 @@ public static class AssistantScene
         ani.AudioSet.playOnAwake = false;
         AudioClip hum = Clip("hum", 0.5f);
         ani.TouchActions = new[] { hum, hum, hum, hum, hum, hum };
-        pet.AddComponent<BaiduSTT>();
+        pet.AddComponent<BaiduSTT>().url = SpeechServer.Start().Url;
         AIGLMicController mic = pet.AddComponent<AIGLMicController>();
+        BaiduRest.GLIptController micPanel = null;
+        if (System.Environment.GetEnvironmentVariable("STT") == "baidu")
+        {
+            // The panel drives the microphone, silent until `mic <file.wav>`.
+            mic.currentSttType = EnglishGLMicController.STTType.BaiduSTT;
+            EngineHost.SetMicrophoneInput(new float[0], 16000);
+            micPanel = new GameObject("MicPanel").AddComponent<BaiduRest.GLIptController>();
+            micPanel.statusTxt = new GameObject("MicStatus").AddComponent<UnityEngine.UI.Text>();
+            micPanel.volumeTxt = new GameObject("MicVolume").AddComponent<UnityEngine.UI.Text>();
+            micPanel.RecTimeTxt = new GameObject("MicSeconds").AddComponent<UnityEngine.UI.Text>();
+        }
 
         GameObject assistant = new GameObject("Assistant");
         assistant.SetActive(false);
@@ -77,6 +92,10 @@ public static class AssistantScene
         fsm.AddVariable(new FsmVariable { Name = "Reply" }).onVariableChange.AddListener(v => Debug.Log("[ICode] Reply = " + v));
         fsm.AddVariable(new FsmBool { Name = "Repeat" });
         PlayerListenController controller = assistant.AddComponent<PlayerListenController>();
+        PlayerPrefsKey.Locale = System.Environment.GetEnvironmentVariable("LOCALE") ?? "en";
+        controller.baiduTranslate.url = TranslateServer.Start().Url;
+        controller.baiduTranslate.appid = "pet";
+        controller.baiduTranslate.key = "secret";
         TextAsset json = Resources.Load<TextAsset>("Command");
         assistant.AddComponent<PlayerListenCommands>().commands = JsonUtility.FromJson<CommanList>(json.text).commandList;
         controller.STT = assistant.AddComponent<SpeechToText>();
@@ -132,6 +151,7 @@ public static class AssistantScene
         Monitor monitor = new GameObject("Screen").AddComponent<Monitor>();
         monitor.stop = controller.StopActionButton;
         monitor.dancePanel = panel;
+        monitor.micStatus = micPanel ? micPanel.statusTxt : null;
 
         pet.SetActive(true);
         assistant.SetActive(true);

@@ -27,14 +27,6 @@ public static class DialogueScene
         }
     }
 
-    static GameObject Make(string name, Transform parent, bool active = true)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent;
-        go.SetActive(active);
-        return go;
-    }
-
     public static AssessDialogue Questions = new AssessDialogue
     {
         topic = "Meeting",
@@ -50,16 +42,16 @@ public static class DialogueScene
     public static void Build()
     {
         TextToSpeech tts = new GameObject("TextToSpeech").AddComponent<TextToSpeech>();
-        Transform prefabs = Make("Prefabs", null, false).transform;
-        GameObject poolObj = Make("AnswerPool", null, false);
-        poolObj.AddComponent<SpawnPool>().prefabs.Add(Make("Temp", prefabs).AddComponent<UILabel>().transform);
+        Transform prefabs = HomeScene.Make("Prefabs", null, false).transform;
+        GameObject poolObj = HomeScene.Make("AnswerPool", null, false);
+        poolObj.AddComponent<SpawnPool>().prefabs.Add(HomeScene.Make("Temp", prefabs).AddComponent<UILabel>().transform);
 
-        GameObject panel = Make("AssessPanel", null, false);
-        UIGrid grid = Make("Answers", panel.transform).AddComponent<UIGrid>();
+        GameObject panel = HomeScene.Make("AssessPanel", null, false);
+        UIGrid grid = HomeScene.Make("Answers", panel.transform).AddComponent<UIGrid>();
         grid.arrangement = UIGrid.Arrangement.Vertical;
         grid.cellHeight = 40;
 
-        GameObject root = Make("English", null, false);
+        GameObject root = HomeScene.Make("English", null, false);
         EnglishStudyManager esm = root.AddComponent<EnglishStudyManager>();
         esm.tts = tts;
         esm.stt = root.AddComponent<DialogueSpeechToText>();
@@ -71,14 +63,14 @@ public static class DialogueScene
         d._eGLMic = mic;
         d.dialogue = Questions;
         d.assessPanel = panel;
-        d.question = Make("Question", panel.transform).AddComponent<UILabel>();
-        d.answerTemp = Make("Temp", grid.transform, false);
+        d.question = HomeScene.Make("Question", panel.transform).AddComponent<UILabel>();
+        d.answerTemp = HomeScene.Make("Temp", grid.transform, false);
         d.answerGrid = grid;
         root.AddComponent<Monitor>().dialogue = d;
 
-        GameObject assess = Make("StartAssess", null, false);
+        GameObject assess = HomeScene.Make("StartAssess", null, false);
         assess.AddComponent<EnglishStartAssess>().AssessPanel = panel;
-        GameObject npc = Make("NPC", null, false);
+        GameObject npc = HomeScene.Make("NPC", null, false);
         DOTweenPath path = npc.AddComponent<DOTweenPath>();
         path.autoPlay = false;
         path.duration = 3;
@@ -95,15 +87,15 @@ public static class DialogueScene
     [Scene("EnglishStudyMain")]
     public static void BuildMenu()
     {
-        GameObject root = Make("EnglishMenu", null, false);
+        GameObject root = HomeScene.Make("EnglishMenu", null, false);
         EnglishMenuUI menu = root.AddComponent<EnglishMenuUI>();
         menu.tts = root.AddComponent<TextToSpeech>();
-        menu.MainPanel = Make("MainPanel", root.transform);
-        menu.NumberPanel = Make("NumberPanel", root.transform, false);
-        menu.LetterObj = Make("LetterObj", root.transform, false);
-        menu.LetterFrame = Make("LetterFrame", menu.LetterObj.transform).transform;
+        menu.MainPanel = HomeScene.Make("MainPanel", root.transform);
+        menu.NumberPanel = HomeScene.Make("NumberPanel", root.transform, false);
+        menu.LetterObj = HomeScene.Make("LetterObj", root.transform, false);
+        menu.LetterFrame = HomeScene.Make("LetterFrame", menu.LetterObj.transform).transform;
         for (char c = 'A'; c <= 'Z'; c++)
-            Make("Bg", Make(c.ToString(), menu.LetterFrame).transform).AddComponent<UI2DSprite>().sprite2D = new Sprite("letter");
+            HomeScene.Make("Bg", HomeScene.Make(c.ToString(), menu.LetterFrame).transform).AddComponent<UI2DSprite>().sprite2D = new Sprite("letter");
         menu.letterBg = new[] { new Sprite("letter"), new Sprite("learned") };
         root.SetActive(true);
     }

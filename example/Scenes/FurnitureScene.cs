@@ -52,7 +52,7 @@ public static class FurnitureScene
         return go;
     }
 
-    static FurnitureData Look(string name, int price, bool unlocked, bool selected)
+    public static FurnitureData Look(string name, int price, bool unlocked, bool selected)
     {
         FurnitureData d = ScriptableObject.CreateInstance<FurnitureData>();
         d.furniture_name = name;

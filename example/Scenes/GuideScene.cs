@@ -1,12 +1,9 @@
-using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The first-run guide: `guide` opens SceneGuideOutDoor; each guide scene has the UIGuide with the five room
-/// buttons (those of the rooms reached so far shown) and the step hints. `click Guide OutDoorStep1` (then
-/// kitchenroomStep1, LivingroomStep1, BathroomStep1, BedroomStep1) fills that room's bar; `click Guide
-/// Open…Scene` goes on; `click Guide Report` prints what is shown.
+/// The first-run guide: `guide` opens SceneGuideOutDoor; each guide scene has the UIGuide with the buttons of the
+/// rooms reached so far and the step hints. `click Guide Report` prints what is shown.
 /// </summary>
 public static class GuideScene
 {
@@ -20,7 +17,7 @@ public static class GuideScene
             string s = "[Guide] " + SceneManager.GetActiveScene().name;
             foreach (Transform b in new[] { g.button_outdoor, g.button_kitchenroom, g.button_indoor, g.button_bathroom, g.button_bedroom })
                 if (b.gameObject.activeSelf)
-                    s += " | " + b.name + " " + (b.FindChild("SpriteProgress").GetComponent<UISprite>().fillAmount * 100f).ToString("0", CultureInfo.InvariantCulture) + "%";
+                    s += " | " + b.name + " " + (int)(b.FindChild("SpriteProgress").GetComponent<UISprite>().fillAmount * 100f + 0.5f) + "%";
             foreach (Transform t in transform)
                 if (t.gameObject.activeSelf && t.name.Contains("_"))
                     s += " | " + t.name;
@@ -47,7 +44,6 @@ public static class GuideScene
         UIGuide g = root.AddComponent<UIGuide>();
         root.AddComponent<Reporter>();
         Transform t = root.transform;
-        g._player_animator = HomeScene.Make("Player").AddComponent<Animator>();
         string[] names = { "OutDoor", "Kitchen", "LivingRoom", "BathRoom", "BedRoom" };
         Transform[] buttons = new Transform[5];
         for (int i = 0; i < 5; i++)
@@ -61,20 +57,12 @@ public static class GuideScene
         g.button_indoor = buttons[2];
         g.button_bathroom = buttons[3];
         g.button_bedroom = buttons[4];
-        g.ourdoor_fingerstep = HomeScene.Make("OutDoor_finger", t, step == 0);
-        g.ourdoor_step1 = HomeScene.Make("OutDoor_step1", t, step == 0);
-        g.ourdoor_step2 = HomeScene.Make("OutDoor_step2", t, false);
-        g.kitchenroom_finger = HomeScene.Make("Kitchen_finger", t, step == 1);
-        g.kitchenroom_step1 = HomeScene.Make("Kitchen_step1", t, step == 1);
-        g.kitchenroom_step2 = HomeScene.Make("Kitchen_step2", t, false);
-        g.Livingroom_finger = HomeScene.Make("LivingRoom_finger", t, step == 2);
-        g.Livingroom_step1 = HomeScene.Make("LivingRoom_step1", t, step == 2);
-        g.Livingroom_step2 = HomeScene.Make("LivingRoom_step2", t, false);
-        g.Bathroom_finger = HomeScene.Make("BathRoom_finger", t, step == 3);
-        g.Bathroom_step1 = HomeScene.Make("BathRoom_step1", t, false);
-        g.Bedroom_finger = HomeScene.Make("BedRoom_finger", t, step == 4);
-        g.Bedroom_step1 = HomeScene.Make("BedRoom_step1", t, step == 4);
-        g.Bedroom_fingerstep1 = HomeScene.Make("BedRoom_fingerstep1", t, step == 4);
+        // Hint objects as "<room step that shows it at start, - for none><UIGuide field>".
+        string[] hints = { "0ourdoor_fingerstep", "0ourdoor_step1", "-ourdoor_step2", "1kitchenroom_finger", "1kitchenroom_step1",
+            "-kitchenroom_step2", "2Livingroom_finger", "2Livingroom_step1", "-Livingroom_step2", "3Bathroom_finger", "-Bathroom_step1",
+            "4Bedroom_finger", "4Bedroom_step1", "4Bedroom_fingerstep1" };
+        foreach (string h in hints)
+            typeof(UIGuide).GetField(h.Substring(1)).SetValue(g, HomeScene.Make(h.Substring(1), t, h[0] - '0' == step));
         root.SetActive(true);
     }
 }

@@ -1,12 +1,8 @@
-using System.Globalization;
 using UnityEngine;
 
 /// <summary>
-/// The pet's home (GameScene): outdoor and four rooms, each a camera with its LivingRoomCameraController and a
-/// pet, the HUD with the five room bars and the exp bar, the full-sleep and level-up panels, the living room's
-/// and kitchen's UI with their exit panels, the more-apps panel and the ads manager; and the small games scene.
-/// `click HUD Open…Scene`, `click HUD ButtonFullSleep`, `click HUD Report` (prints what the HUD shows),
-/// `click LivingRoomUI GoToSmallGame`, `key Escape`, `click MoreApp ShowMoreApp`.
+/// The home (GameScene): outdoor and four rooms (camera, pet), the HUD, the rooms' UI, the more-apps panel, the
+/// ads manager; and the small games scene. `click HUD Report` prints the HUD.
 /// </summary>
 public static class HomeScene
 {
@@ -32,11 +28,11 @@ public static class HomeScene
 
         static string Pct(float f)
         {
-            return (f * 100f).ToString("0.#", CultureInfo.InvariantCulture) + "%";
+            return (int)(f * 100f + 0.5f) + "%";
         }
     }
 
-    internal static GameObject Make(string name, Transform parent = null, bool active = true)
+    public static GameObject Make(string name, Transform parent = null, bool active = true)
     {
         GameObject go = new GameObject(name);
         go.transform.parent = parent;
@@ -44,10 +40,7 @@ public static class HomeScene
         return go;
     }
 
-    /// <summary>
-    /// A room button with its bar: SpriteProgressBg (the low highlight), SpriteProgress (UISprite and
-    /// TweenFill) and the CurrentValue label with its fading TweenAlpha.
-    /// </summary>
+    // A room button: low highlight, bar (sprite, fill tween), CurrentValue (label, fade).
     internal static Transform Bar(string name, Transform parent, EventDelegate.Callback filled, System.Action<GameObject> faded, bool active = true)
     {
         Transform b = Make(name, parent, active).transform;
@@ -70,23 +63,15 @@ public static class HomeScene
 
     static GameObject Room(string name, bool active, out GameObject player)
     {
-        GameObject cam = Make(name + "Camera", null, false);
-        cam.transform.position = new Vector3(0, 1, -10);
+        GameObject cam = Make(name + "Camera", null, active);
         cam.AddComponent<LivingRoomCameraController>();
-        player = Make(name + "Player", null, false);
-        if (active)
-        {
-            cam.SetActive(true);
-            player.SetActive(true);
-        }
+        player = Make(name + "Player", null, active);
         return cam;
     }
 
-    static T RoomUI<T>(string name, GameObject camera, out GameObject exitPanel) where T : MonoBehaviour
+    static T RoomUI<T>(string name, GameObject camera) where T : MonoBehaviour
     {
-        GameObject ui = Make(name, camera.transform, false);
-        exitPanel = Make("ExitPanel", ui.transform, false);
-        return ui.AddComponent<T>();
+        return Make(name, camera.transform).AddComponent<T>();
     }
 
     [Scene("home")]
@@ -99,7 +84,6 @@ public static class HomeScene
         GameObject hudObject = Make("HUD", null, false);
         UIHUD hud = hudObject.AddComponent<UIHUD>();
         hudObject.AddComponent<Reporter>();
-        hud._game_obj = hudObject;
         hud.outdoor_camera = Room("OutDoor", true, out hud.outdoor_player);
         hud.livingroom_camera = Room("LivingRoom", false, out hud.livingroom_player);
         hud.kitchen_camera = Room("Kitchen", false, out hud.kitchen_player);
@@ -107,23 +91,16 @@ public static class HomeScene
         hud.bathroom_camera = Room("BathRoom", false, out hud.bathroom_player);
         hud.bathroom_statetrgger = Make("BathStateTrigger", null, false);
 
-        GameObject outdoorUI = Make("OutDoorUI", null, false);
-        outdoorUI.AddComponent<OutDoorUIController>();
-        Make("Panel_Menu", outdoorUI.transform);
-        outdoorUI.SetActive(true);
-        GameObject exit;
-        LivingRoomUIController living = RoomUI<LivingRoomUIController>("LivingRoomUI", hud.livingroom_camera, out exit);
-        living.ExitPanel = exit;
+        Make("Panel_Menu", Make("OutDoorUI").AddComponent<OutDoorUIController>().transform);
+        LivingRoomUIController living = RoomUI<LivingRoomUIController>("LivingRoomUI", hud.livingroom_camera);
+        living.ExitPanel = Make("ExitPanel", living.transform, false);
         living.CoinLabel = Make("CoinLabel", living.transform).AddComponent<UILabel>();
-        living.gameObject.SetActive(true);
-        KitchenUIController kitchen = RoomUI<KitchenUIController>("KitchenUI", hud.kitchen_camera, out exit);
-        kitchen.ExitPanel = exit;
+        KitchenUIController kitchen = RoomUI<KitchenUIController>("KitchenUI", hud.kitchen_camera);
+        kitchen.ExitPanel = Make("ExitPanel", kitchen.transform, false);
         kitchen.CoinLabel = Make("CoinLabel", kitchen.transform).AddComponent<UILabel>();
-        kitchen.gameObject.SetActive(true);
-        BathRoomUIControl bath = Make("BathRoomUI", hud.bathroom_camera.transform, false).AddComponent<BathRoomUIControl>();
+        BathRoomUIControl bath = RoomUI<BathRoomUIControl>("BathRoomUI", hud.bathroom_camera);
         bath.buttonback = Make("ButtonBack", bath.transform, false).transform;
         bath.bathCamera = hud.bathroom_camera.GetComponent<LivingRoomCameraController>();
-        bath.gameObject.SetActive(true);
 
         System.Action<GameObject> faded = hud.OnFinshTextValueChange;
         hud.button_outdoor = Bar("OutDoor", hudObject.transform, null, faded);
@@ -132,23 +109,16 @@ public static class HomeScene
         hud.button_bathroom = Bar("BathRoom", hudObject.transform, null, faded);
         hud.button_bedroom = Bar("BedRoom", hudObject.transform, null, faded);
         hud.current_level = Make("Level", hudObject.transform).AddComponent<UILabel>();
-        GameObject exp = Make("ExpBar", hudObject.transform);
-        hud.pro_currentExp = exp.AddComponent<UISprite>();
-        hud.pro_currentExp.fillAmount = 0f;
-        exp.AddComponent<TweenFill>().enabled = false;
+        hud.pro_currentExp = Bar("Exp", hudObject.transform, null, null).FindChild("SpriteProgress").GetComponent<UISprite>();
         hud._panelfullsleep = Make("PanelFullSleep", hudObject.transform, false);
 
-        GameObject upgrade = Make("Upgrade", null, false);
-        upgrade.AddComponent<UIUpgrade>().panel = Make("PanelUpgrade", upgrade.transform, false);
-        upgrade.SetActive(true);
-
-        GameObject more = Make("MoreApp", null, false);
-        MoreAppFullScene m = more.AddComponent<MoreAppFullScene>();
-        m.MorePanel = Make("MorePanel", more.transform, false);
+        UIUpgrade upgrade = Make("Upgrade").AddComponent<UIUpgrade>();
+        upgrade.panel = Make("PanelUpgrade", upgrade.transform, false);
+        MoreAppFullScene m = Make("MoreApp").AddComponent<MoreAppFullScene>();
+        m.MorePanel = Make("MorePanel", m.transform, false);
         m.Games = new GameObject[3];
         for (int i = 0; i < 3; i++)
             m.Games[i] = Make("Game" + (i + 1), m.MorePanel.transform, false);
-        more.SetActive(true);
         hudObject.SetActive(true);
     }
 
@@ -156,8 +126,7 @@ public static class HomeScene
     {
         void Start()
         {
-            foreach (Transform t in transform)
-                Debug.Log("[SmallGames] pet " + t.name);
+            Debug.Log("[SmallGames] pet " + transform.GetChild(0).name);
         }
     }
 

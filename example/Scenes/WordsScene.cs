@@ -41,35 +41,27 @@ public static class WordsScene
         }
     }
 
-    static GameObject Make(string name, Transform parent, bool active = true)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent;
-        go.SetActive(active);
-        return go;
-    }
-
     [Scene("words")]
     [Scene("EnglishWord")]
     public static void Build()
     {
-        Transform prefabs = Make("Prefabs", null, false).transform;
-        GameObject poolObj = Make("Letter", null, false);
+        Transform prefabs = HomeScene.Make("Prefabs", null, false).transform;
+        GameObject poolObj = HomeScene.Make("Letter", null, false);
         SpawnPool pool = poolObj.AddComponent<SpawnPool>();
         for (char c = 'A'; c <= 'Z'; c++)
-            pool.prefabs.Add(Make("Text_" + c, prefabs).transform);
+            pool.prefabs.Add(HomeScene.Make("Text_" + c, prefabs).transform);
 
         Resources.Load<GameObject>("Player_Word/PlayerLabrador").AddComponent<StudyEnglishPlayer>();
 
-        GameObject root = Make("EnglishStudyManager", null, false);
+        GameObject root = HomeScene.Make("EnglishStudyManager", null, false);
         EnglishStudyManager m = root.AddComponent<EnglishStudyManager>();
         for (int n = 3; n <= 5; n++)
-            Make(n.ToString(), root.transform, false).AddComponent<UIGrid>().cellWidth = 100;
+            HomeScene.Make(n.ToString(), root.transform, false).AddComponent<UIGrid>().cellWidth = 100;
         m.tts = new GameObject("TextToSpeech").AddComponent<TextToSpeech>();
         m.isStudyWord = true;
         m.wordsName = Words;
-        Transform marks = Make("SpeedMarks", null).transform;
-        m.speedSelect = new[] { Make("Slow", marks), Make("Middle", marks), Make("Fast", marks) };
+        Transform marks = HomeScene.Make("SpeedMarks", null).transform;
+        m.speedSelect = new[] { HomeScene.Make("Slow", marks), HomeScene.Make("Middle", marks), HomeScene.Make("Fast", marks) };
         root.AddComponent<Monitor>().manager = m;
         poolObj.SetActive(true);
         root.SetActive(true);

@@ -2,69 +2,33 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 
 /// <summary>
 /// GET /summary?lang=en&amp;title=elephant&amp;sentences=1 gives the first sentences of the article, or 404 "error: …".
-/// Binds 127.0.0.1 on the port of the setting WIKI_PORT (environment; unset or 0 = a free port).
+/// Port: the setting WIKI_PORT (LocalServer).
 /// </summary>
-public sealed class WikiServer
+public sealed class WikiServer : LocalServer
 {
-    static WikiServer running;
-    readonly TcpListener listener;
-    readonly string articles;
+    readonly string articles = Path.Combine(UnityEngine.Application.dataPath, "..", "stubs", "Servers", "wiki");
 
-    public string Url { get; private set; }
-
-    WikiServer(int port, string articles)
+    WikiServer() : base("WIKI_PORT", "/summary", "Wiki")
     {
-        this.articles = articles;
-        listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
-        Url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/summary";
-        new Thread(Serve) { IsBackground = true, Name = "WikiServer" }.Start();
     }
 
     /// <summary>Starts the server once per process and returns it.</summary>
     public static WikiServer Start()
     {
-        lock (typeof(WikiServer))
-        {
-            int port;
-            int.TryParse(Environment.GetEnvironmentVariable("WIKI_PORT"), out port);
-            return running ??= new WikiServer(port, Path.Combine(UnityEngine.Application.dataPath, "..", "stubs", "Servers", "wiki"));
-        }
+        return Once(() => new WikiServer());
     }
 
-    void Serve()
+    protected override void Answer(HttpListenerContext context)
     {
-        while (true)
-        {
-            TcpClient client = listener.AcceptTcpClient();
-            ThreadPool.QueueUserWorkItem(_ => Answer(client));
-        }
-    }
-
-    void Answer(TcpClient client)
-    {
-        using (client)
-        using (NetworkStream stream = client.GetStream())
-        {
-            StreamReader reader = new StreamReader(stream, Encoding.ASCII);
-            string[] request = (reader.ReadLine() ?? "").Split(' ');
-            while (!string.IsNullOrEmpty(reader.ReadLine())) { }
-            int status = 404;
-            string body = "error: not found";
-            if (request.Length > 1 && request[0] == "GET" && request[1].StartsWith("/summary?"))
-                status = Summary(request[1].Substring(9), out body);
-            byte[] content = Encoding.UTF8.GetBytes(body);
-            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + (status == 200 ? " OK" : " Not Found") +
-                "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + content.Length + "\r\nConnection: close\r\n\r\n");
-            stream.Write(head, 0, head.Length);
-            stream.Write(content, 0, content.Length);
-        }
+        string request = context.Request.RawUrl;
+        int status = 404;
+        string body = "error: not found";
+        if (context.Request.HttpMethod == "GET" && request.StartsWith("/summary?"))
+            status = Summary(request.Substring(9), out body);
+        Send(context, body, "text/plain; charset=utf-8", status);
     }
 
     int Summary(string query, out string body)

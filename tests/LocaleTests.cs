@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static AssistantTests;
+
+public class LocaleTests : IDisposable
+{
+    const int Hz = 10000;
+    const string Apology = "Sorry, I do not understand what you're saying!";
+    readonly TextWriter stdout = Console.Out;
+    readonly StringWriter printed = new StringWriter();
+    PlayerListenController pl;
+    AIGLMicController mic;
+
+    public void Dispose()
+    {
+        Console.SetOut(stdout);
+    }
+
+    // Alternating silence and 440 Hz voice, in seconds.
+    static float[] Voice(params float[] spans)
+    {
+        List<float> s = new List<float>();
+        for (int k = 0; k < spans.Length; k++)
+            for (int i = 0; i < (int)(spans[k] * Hz); i++)
+                s.Add(k % 2 == 1 ? 0.5f * Mathf.Sin(2 * Mathf.PI * 440 * i / Hz) : 0f);
+        return s.ToArray();
+    }
+
+    // The panel that drives the microphone cycle (BaiduRest.GLIptController) with its three labels.
+    internal static BaiduRest.GLIptController Panel()
+    {
+        BaiduRest.GLIptController ui = new GameObject("MicPanel").AddComponent<BaiduRest.GLIptController>();
+        ui.statusTxt = new GameObject("Status").AddComponent<UnityEngine.UI.Text>();
+        ui.volumeTxt = new GameObject("Volume").AddComponent<UnityEngine.UI.Text>();
+        ui.RecTimeTxt = new GameObject("Seconds").AddComponent<UnityEngine.UI.Text>();
+        return ui;
+    }
+
+    // The pet (microphone controller, BaiduSTT) and the assistant, no greeting or idle prompts.
+    void Build(string locale, bool baidu, params CommandData[] commands)
+    {
+        Console.SetOut(printed);
+        pl = Assistant(locale, commands);
+        pl._Aniset.AudioSet = new GameObject("Sounds").AddComponent<AudioSource>();
+        mic = pl._micctl;
+        mic.currentSttType = baidu ? EnglishGLMicController.STTType.BaiduSTT : EnglishGLMicController.STTType.GoogleSTT;
+        pl.baiduTranslate.url = TranslateServer.Start().Url;
+        pl.baiduTranslate.appid = "pet";
+        pl.baiduTranslate.key = "secret";
+        pl.inititives = new InititiveData[0];
+        new GameObject("Friend");
+        mic.gameObject.SetActive(true);
+        pl.gameObject.SetActive(true);
+    }
+
+    List<string> Spoken()
+    {
+        return printed.ToString().Split('\n').Where(l => l.StartsWith("[TTS] ")).Select(l => l.Substring(6).Trim()).ToList();
+    }
+
+    [Fact]
+    public void PhraseInAnotherLocaleIsTranslatedMatchedAndReplyTranslatedBackWithItsId()
+    {
+        EngineHost.Reset();
+        Build("zh", false, Cmd("sing a song", PlayerListenStatus.Singing, "SingSong", "OK, a song."));
+        SingSong song = new GameObject("SingSong").AddComponent<SingSong>();
+        song.ListionController = pl;
+        song.subInstructions = new SubAction[0];
+        song.source = song.gameObject.AddComponent<AudioSource>();
+        song.playlist = new[] { AudioClip.Create("s0", 16000, 1, 8000, false) };
+        EngineHost.Run(2.5f);
+        EngineHost.Say("sing a song");
+        Until(() => Spoken().Count > 0);
+        Assert.Equal("OK, a song.", Spoken()[0]);
+        Assert.Contains("[Translate] zh→en: sing a song", printed.ToString());
+        Assert.Contains("[Translate] en→zh: OK, a song.", printed.ToString());
+        Assert.False(song.source.isPlaying);
+        Until(() => song.source.isPlaying, 1.5f);
+    }
+
+    [Fact]
+    public void TakeThroughBaiduReachesHandle()
+    {
+        EngineHost.Reset();
+        EngineHost.SetMicrophoneInput(Voice(0.5f, 0.6f, 3f), Hz);
+        Build("en", true, Cmd("how are you", PlayerListenStatus.Chat, "Friend", "I am fine."));
+        Panel();
+        EngineHost.Say("how are you");
+        Until(() => Spoken().Count > 0);
+        Assert.Equal("I am fine.", Spoken()[0]);
+        Assert.Contains("[Baidu STT] 1.", printed.ToString());
+        Assert.Equal(EnglishGLMicController.StatusEnum.PLAY, mic._Status);
+    }
+
+    [Fact]
+    public void EmptyReplyBecomesTheApologyInTheLocale()
+    {
+        EngineHost.Reset();
+        Build("fr", false, Cmd("hello", PlayerListenStatus.Chat, "Friend", ""));
+        EngineHost.Run(2.5f);
+        EngineHost.Say("hello");
+        Until(() => Spoken().Count > 0);
+        Assert.Equal(Apology, Spoken()[0]);
+        Assert.Contains("[Translate] en→fr: " + Apology, printed.ToString());
+    }
+
+    [Fact]
+    public void FailedOrEmptyRecognitionAsksToSayItAgain()
+    {
+        EngineHost.Reset();
+        Console.SetOut(printed);
+        PlayerListenController.main = null;
+        EngineHost.SetMicrophoneInput(Voice(0.5f, 0.6f, 2f, 0.6f, 3f), Hz);
+        GameObject go = new GameObject("Study");
+        go.SetActive(false);
+        go.AddComponent<BaiduSTT>().url = SpeechServer.Start().Url;
+        EnglishGLMicController m = go.AddComponent<EnglishGLMicController>();
+        m.currentSttType = EnglishGLMicController.STTType.BaiduSTT;
+        m.esm = go.AddComponent<EnglishStudyManager>();
+        m.esm.tts = go.AddComponent<TextToSpeech>();
+        go.SetActive(true);
+        Panel();
+        Until(() => Spoken().Count == 1);
+        Assert.Contains("[Baidu STT] 1.", printed.ToString());
+        Until(() => m._Status == EnglishGLMicController.StatusEnum.LISTEN);
+        EngineHost.Say("");
+        Until(() => Spoken().Count == 2);
+        Assert.Equal(new[] { "You can say it again.", "You can say it again." }, Spoken());
+        Assert.Contains("s of audio: \"\"", printed.ToString());
+    }
+
+    [Fact]
+    public void IsRepeatOnlyWithATakeWhichIsThenPlayedBack()
+    {
+        EngineHost.Reset();
+        EngineHost.SetMicrophoneInput(Voice(0.5f, 0.6f, 3f), Hz);
+        Build("en", true);
+        EngineHost.Step();
+        Assert.False(mic.isRepeat());
+        pl.RepeatVoice();
+        Until(() => mic._Status == EnglishGLMicController.StatusEnum.LISTEN);
+        Assert.Equal(Apology, Spoken().Single());
+        Assert.False(mic.isRepeat());
+        Panel();
+        EngineHost.Say("i like bananas");
+        Until(() => printed.ToString().Contains("[Audio] Pet: play Microphone"));
+        Assert.True(mic.isRepeat());
+        Until(() => mic._Status == EnglishGLMicController.StatusEnum.LISTEN, 3f);
+        Assert.Single(Spoken());
+    }
+
+    [Fact]
+    public void EndOfSpeechInBaiduModeStartsListening()
+    {
+        EngineHost.Reset();
+        Build("en", true);
+        EngineHost.Run(0.1f);
+        pl.SpeekOut("Hello there");
+        EngineHost.Run(1f);
+        Assert.Equal(EnglishGLMicController.StatusEnum.NONE, mic._Status);
+        EngineHost.Run(0.2f);
+        Assert.Equal(EnglishGLMicController.StatusEnum.LISTEN, mic._Status);
+        Assert.Equal(new[] { "Hello there" }, Spoken());
+    }
+}
