@@ -83,7 +83,6 @@ public class RepeatStateMachine : MonoBehaviour {
         set {
             // Assigning the current state again does nothing, so exit and enter handlers never
             // rerun for the same state.
-            // Slip mended: `==` on two boxed System.Enum values compared references, so it never matched.
             if (Equals(state.currentState, value)) {
                 return;
             }
