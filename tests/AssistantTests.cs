@@ -45,8 +45,7 @@ public class AssistantTests : IDisposable
         return a;
     }
 
-    // The giraffe "Pet" in the kitchen (animator, BaiduSTT, AIGLMicController) and the "Assistant" (PlayerListenController with
-    // its ICode "Reply", the commands, recognizer and speech), both inactive.
+    // The giraffe "Pet" (BaiduSTT, AIGLMicController) and the "Assistant" (controller, its ICode "Reply", STT, TTS), inactive.
     internal static PlayerListenController Assistant(string locale, CommandData[] commands)
     {
         PlayerPrefsKey.Locale = locale;
@@ -60,7 +59,7 @@ public class AssistantTests : IDisposable
         ani.CurrentPlayerType = PlayerAniController.PlayerType.Giraffe;
         ani.CurrentScene = PlayerAniController.SceneType.Kitchen;
         pet.AddComponent<BaiduSTT>().url = SpeechServer.Start().Url;
-        go.AddComponent<ICodeBehaviour>().stateMachine.AddVariable(new FsmVariable { Name = "Reply" });
+        go.AddComponent<ICodeBehaviour>().stateMachine.AddVariable(new FsmInt { Name = "Reply" });
         PlayerListenController pl = go.AddComponent<PlayerListenController>();
         go.AddComponent<PlayerListenCommands>().commands = commands;
         pl.STT = go.AddComponent<SpeechToText>();
@@ -279,6 +278,9 @@ public class AssistantTests : IDisposable
         Say("repeat after me", "I will repeat.");
         Until(() => pl.currentStatus == PlayerListenStatus.Repeat);
         Assert.True(pl.StopActionButton.isEnabled);
+        pl.stopAllAction();
+        Until(() => Listening);
+        Say("brush your teeth", "Brushing.");
     }
 
     [Fact]

@@ -82,6 +82,8 @@ public class BubbleTests
         Shoot(m, 0, 2, 1.1f);
         Assert.Null(m._grid.Get(1, 0));
         Assert.True(hanging.transform.position.y < y - 100);
+        FractionScript shown = GameObject.Find("fraction(Clone)").GetComponent<FractionScript>();
+        Assert.Equal("digit5 digit0", shown.bullemanage02.sprite.name + " " + shown.bullemanage03.sprite.name);
         EngineHost.Run(1f);
         Assert.False(hanging.gameObject.activeSelf);
         Assert.Equal(2, m._grid.Count);
@@ -166,6 +168,35 @@ public class BubbleTests
         Assert.DoesNotContain(Bubble.Type.Color15, types);
         Assert.Equal(Bubble.Type.Color15, grid.Get(2, 3).type);
         Assert.Equal(m.MoveControlList[0].GetSquare(2, 3).position.y, grid.Get(2, 3).transform.position.y, 2);
+    }
+
+    [Fact]
+    public void TurningBoardTakesTheShotAndTurns()
+    {
+        BubbleManager m = Play(3);
+        MoveRotateControl board = m.MoveControlList[0];
+        Vector3 p = Camera.main.WorldToScreenPoint(board.GetSquare(4, 3).position);
+        EngineHost.Tap(p.x - 30, p.y);
+        EngineHost.Run(1.5f);
+        Assert.Equal(Bubble.Type.Color2, board.boxGrid.Get(5, 2).type);
+        Assert.Equal(8, board.boxGrid.Count);
+        Assert.InRange(board.transform.rotation.eulerAngles.z, 330f, 350f);
+    }
+
+    [Fact]
+    public void PressingBoardMovesDownAfterTheFirstShotUntilItReachesTheLine()
+    {
+        BubbleManager m = Play(4);
+        m.underPressTrans.position = new Vector3(0, 150, 0);
+        EngineHost.Run(1f);
+        Assert.Equal(350f, m.ball_parent.transform.position.y, 2);
+        EngineHost.Tap(640, 700);
+        EngineHost.Run(2f);
+        Assert.InRange(m.ball_parent.transform.position.y, 339f, 342f);
+        Assert.True(Shown("RedLine"));
+        Assert.False(Shown("Panellose"));
+        EngineHost.Run(4f);
+        Assert.True(Shown("Panellose"));
     }
 
     [Fact]

@@ -187,6 +187,28 @@ public class EnglishTests
     }
 
     [Fact]
+    public void AnswersHeardThroughBaiduAreComparedToo()
+    {
+        EnglishDialogue d = Dialogue();
+        d._eGLMic.currentSttType = EnglishGLMicController.STTType.BaiduSTT;
+        d.GetComponent<BaiduSTT>().url = SpeechServer.Start().Url;
+        new GameObject("MicInput").AddComponent<EnglishGLIptController>();
+        // At 10000 Hz: two takes of 0.6 s voice, from 0.5 s and from 2.5 s of microphone time.
+        float[] takes = new float[31000];
+        for (int i = 0; i < takes.Length; i++) takes[i] = i % 20000 >= 5000 && i % 20000 < 11000 ? 0.5f : 0f;
+        EngineHost.SetMicrophoneInput(takes, 10000);
+        EngineHost.Say("I like apples");
+        EngineHost.Say("my name is Tom");
+        EngineHost.Run(9f);
+        Assert.Equal("You can say it again.", Spoken().Last());
+        Assert.Contains("------------no----MatchCommand------", output.ToString());
+        Assert.Equal("What is your name?", d.question.text);
+        EngineHost.Run(6f);
+        Assert.Equal("How old are you?", Spoken().Last());
+        Assert.Equal(2, output.ToString().Split('\n').Count(l => l.StartsWith("[Baidu STT]")));
+    }
+
+    [Fact]
     public void AnAnswerCountsOnlyAboveHalfSimilarity()
     {
         EnglishDialogue d = Dialogue();

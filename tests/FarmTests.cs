@@ -176,5 +176,9 @@ public class FarmTests
         Object.FindObjectOfType<UIFarmHouse>().ButtonClose();
         EngineHost.Step();
         Assert.Equal("SceneFarm", SceneManager.GetActiveScene().name);
+        Farm();
+        Object.FindObjectOfType<UIFarm>().ButtonClose();
+        EngineHost.Step();
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
     }
 }

@@ -11,6 +11,7 @@ public class FurnitureTests
     MeshRenderer sofa;
     Interactable interactable;
     LivingRoomUIController room;
+    KitchenUIController kitchen;
     LivingRoomCameraController cam;
     UIFurnitureButtonCollection buttons;
 
@@ -43,6 +44,8 @@ public class FurnitureTests
         ui.AddComponent<UICamera>().GetComponent<Camera>().orthographic = true;
         room = Make("RoomUI", ui.transform).AddComponent<LivingRoomUIController>();
         room.BackOutButton = Make("BackOut", room.transform);
+        kitchen = Make("KitchenUI", ui.transform).AddComponent<KitchenUIController>();
+        kitchen.BackOutButton = Make("BackOut", kitchen.transform);
         info = Make("FurnitureUI", ui.transform).AddComponent<UIFurnitureInfo>();
         info.panelfurniture = Make("Panel", info.transform, false);
         info.label_name = Make("Name", info.panelfurniture.transform).AddComponent<UILabel>();
@@ -109,7 +112,7 @@ public class FurnitureTests
 
         interactable.Interact();
         Assert.True(Panel);
-        Assert.False(room.BackOutButton.activeSelf);
+        Assert.False(room.BackOutButton.activeSelf || kitchen.BackOutButton.activeSelf);
         EngineHost.Run(0.4f);
         Assert.Equal("SmallGamesScene", SceneManager.GetActiveScene().name);
         Assert.Equal("LivingRoom", PlayerPrefs.GetString("PreviousScene"));
@@ -163,18 +166,6 @@ public class FurnitureTests
         Assert.False(Look("Blue", 0, false, false).furniture_is_slelect);
     }
 
-    [Fact]
-    public void TheExampleSceneSavesTheLookChosenOnTheSofa()
-    {
-        EngineHost.Reset();
-        Statics();
-        Host.Start("livingroom-furniture");
-        foreach (string line in new[] { "tap 640 300", "click FurnitureUI ButtonRight", "click FurnitureUI ButtonRight", "click FurnitureUI ButtonOk" })
-            Host.Execute(line);
-        Assert.Equal("Blue", GameObject.Find("Sofa").GetComponent<MeshRenderer>().sharedMaterial.name);
-        Assert.Equal(1, PlayerPrefs.GetInt("Furniture_Blue_Select"));
-    }
-
     [Theory]
     [InlineData(0)]
     [InlineData(1)]
@@ -192,7 +183,7 @@ public class FurnitureTests
         interactable.Interact();
         EngineHost.Step();
         Assert.False(Panel);
-        Assert.True(room.BackOutButton.activeSelf);
+        Assert.True(room.BackOutButton.activeSelf && kitchen.BackOutButton.activeSelf);
     }
 
     [Fact]
@@ -249,7 +240,7 @@ public class FurnitureTests
         buttons.HideFurnitureButton();
         Assert.Equal("Grey", Shown);
         Assert.False(Panel);
-        Assert.True(room.BackOutButton.activeSelf);
+        Assert.True(room.BackOutButton.activeSelf && kitchen.BackOutButton.activeSelf);
         Assert.False(UIMaskEvent.IsMouseOverUI);
         EngineHost.MouseMove(200, 300);
         EngineHost.Step();

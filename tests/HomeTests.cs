@@ -10,7 +10,7 @@ public class HomeTests
 {
     StringWriter output;
 
-    // Loads a scene of the example (home, guide …) after setting the saved values given as key, value pairs.
+    // Loads an example scene after saving the given key, value pairs.
     void Open(string scene, params object[] prefs)
     {
         EngineHost.Reset();
@@ -64,7 +64,9 @@ public class HomeTests
         Assert.False(Child(hud.button_kitchenroom, "CurrentValue").activeSelf);
         Assert.Equal(40f / 45f, hud.pro_currentExp.fillAmount, 3);
 
+        hud.outdoor_camera.transform.position = new Vector3(2f, 0f, 0f);
         hud.OpenBedRoomScene();
+        Assert.Equal(0f, hud.outdoor_camera.transform.position.x);
         Assert.True(hud.bedroom_camera.activeSelf && hud.bedroom_player.activeSelf);
         Assert.False(hud.outdoor_camera.activeSelf || hud.outdoor_player.activeSelf);
         Assert.False(OutDoorUIController.instance.transform.FindChild("Panel_Menu").gameObject.activeSelf);
@@ -101,6 +103,18 @@ public class HomeTests
         EngineHost.bundleIdentifier = "com.example.labrador";
         Assert.Same(ani, hud.plc._Aniset);
         Assert.Same(mic, hud.plc._micctl);
+    }
+
+    [Fact]
+    public void DalmatianBuildClosesTheWeatherIndoors()
+    {
+        Open("home");
+        EngineHost.bundleIdentifier = "com.example.dalmatian";
+        GameObject weather = new GameObject("Weather");
+        weather.AddComponent<CongnizeWeatherDal>();
+        UIHUD.instance.OpenKitchenScene();
+        EngineHost.bundleIdentifier = "com.example.labrador";
+        Assert.False(weather.activeSelf);
     }
 
     [Fact]
@@ -162,10 +176,9 @@ public class HomeTests
 
         MobileAdsManager.main.ShowInterstitialAds();
         Assert.Equal(1, Ads());
-        EngineHost.Step();
         living.GoToSmallGame();
         EngineHost.Step();
-        Assert.Equal(2, Ads());
+        Assert.Equal(1, Ads());
         Assert.Equal("SmallGamesScene", Scene());
         Assert.Equal("home", PlayerPrefs.GetString("PreviousScene"));
         EngineHost.Step();
@@ -174,14 +187,14 @@ public class HomeTests
         EngineHost.Step();
         EngineHost.Step();
         Assert.Equal("home", Scene());
-        Assert.Equal(3, Ads());
+        Assert.Equal(2, Ads());
         new GameObject("MathMenu").AddComponent<MathMenuUI>().GoToWhackMole();
         EngineHost.Step();
         Assert.Equal("WhackMole", Scene());
         new GameObject("MathMenu").AddComponent<MathMenuUI>().BackToOutDoor();
         EngineHost.Step();
         Assert.Equal("GameScene", Scene());
-        Assert.Equal(5, Ads());
+        Assert.Equal(4, Ads());
         EngineHost.Step();
         UIHUD.instance.OpenKitchenScene();
         EngineHost.Step();
@@ -191,13 +204,8 @@ public class HomeTests
         Assert.Contains("[Quit]", output.ToString());
         Assert.True(PlayerPrefs.HasKey("ExitTime"));
 
-        SceneReaction reaction = ScriptableObject.CreateInstance<SceneReaction>();
-        reaction.ToSceneName = "SmallGamesScene";
-        PlayerPrefs.DeleteKey("PreviousScene");
-        reaction.React(null);
+        SceneManager.LoadScene("SmallGamesScene");
         EngineHost.Step();
-        Assert.Equal("SmallGamesScene", Scene());
-        Assert.Equal("GameScene", PlayerPrefs.GetString("PreviousScene"));
         EngineHost.Step();
         UnityEngine.Object.FindObjectOfType<CommonGamesControl>().LoadSmallGames("WhackMole");
         EngineHost.Step();

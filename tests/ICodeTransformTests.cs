@@ -52,4 +52,24 @@ public class ICodeTransformTests
         for (int i = 0; i < 50; i++) EngineHost.Step(0.02f);
         Near(new Vector3(0, 0, 2), fsm.transform.position);
     }
+
+    [Fact]
+    public void EveryFrameKeepsConvertingAndTranslateMovesInSelfSpacePerFrame()
+    {
+        EngineHost.Reset();
+        GameObject parent = new GameObject("Parent"), mover = new GameObject("Mover");
+        mover.transform.rotation = Quaternion.Euler(new Vector3(0, 90, 0));
+        StateMachine sm = new GameObject("FSM").AddComponent<ICodeBehaviour>().stateMachine;
+        sm.AddState("run",
+            new InverseTransformPoint { gameObject = On(parent), position = V(5, 0, 0), store = new FsmVector3 { Name = "once" } },
+            new InverseTransformPoint { gameObject = On(parent), position = V(5, 0, 0), store = new FsmVector3 { Name = "each" }, everyFrame = true },
+            new Translate { gameObject = On(mover), translation = V(0, 0, 1), space = Space.Self, deltaTime = new FsmBool() });
+        EngineHost.Step();
+        parent.transform.position = new Vector3(1, 0, 0);
+        EngineHost.Step();
+        EngineHost.Step();
+        Near(new Vector3(5, 0, 0), (Vector3)sm.GetVariable("once").Value);
+        Near(new Vector3(4, 0, 0), (Vector3)sm.GetVariable("each").Value);
+        Near(new Vector3(2, 0, 0), mover.transform.position);
+    }
 }

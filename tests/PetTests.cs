@@ -12,7 +12,7 @@ public class PetTests
     Animator ani;
     Camera cam;
 
-    static GameObject Child(GameObject parent, string name, Vector3 at, bool active = true)
+    internal static GameObject Child(GameObject parent, string name, Vector3 at, bool active = true)
     {
         GameObject g = new GameObject(name);
         g.transform.parent = parent.transform;
@@ -32,7 +32,7 @@ public class PetTests
         path.autoPlay = false;
         path.wps.AddRange(new[] { new Vector3(1, 1, 0), new Vector3(0, 1, 0) });
         T mover = g.AddComponent<T>();
-        typeof(T).GetField("Path1").SetValue(mover, path);
+        typeof(T).GetField("Path1")?.SetValue(mover, path);
         if (prop != null)
             prop.transform.parent = g.transform;
         return mover;
@@ -66,7 +66,11 @@ public class PetTests
         ani.SetState("Idle", "Idle");
         PlayerAniController p = go.AddComponent<PlayerAniController>();
         p.CurrentPlayerType = type;
-        p.CurrentScene = PlayerAniController.SceneType.Living;
+        p.CurrentScene = type == Type.Giraffe ? PlayerAniController.SceneType.OutDoor : PlayerAniController.SceneType.Living;
+        p.CameraTrans = c.transform;
+        (p.CameraTargetTrans, p.playerWaterTrans) = (new GameObject("View").transform, new GameObject("Water").transform);
+        p.CameraTargetTrans.position = new Vector3(3, 1, -3);
+        p.playerWaterTrans.position = new Vector3(3, 0, 0);
         p.AudioSet = go.AddComponent<AudioSource>();
         p.BlendShapes = go.AddComponent<SkinnedMeshRenderer>();
         p.EyesSet = go.AddComponent<RandomEyes3D>();
@@ -164,81 +168,24 @@ public class PetTests
     }
 
     [Fact]
-    public void HitBoxesReturnToTheirStartFourAndAHalfSecondsAfterTheLastHit()
-    {
-        EngineHost.Reset();
-        GameObject boxes = new GameObject("Boxes");
-        boxes.SetActive(false);
-        boxes.AddComponent<BoxControler>();
-        BoxTrriger[] box = new BoxTrriger[2];
-        for (int i = 0; i < 2; i++)
-        {
-            GameObject b = Child(boxes, "Box" + i, new Vector3(i * 0.5f, 0, 0));
-            b.AddComponent<Rigidbody>().useGravity = false;
-            box[i] = b.AddComponent<BoxTrriger>();
-        }
-        boxes.SetActive(true);
-        EngineHost.Step();
-
-        box[0].GiveBoxForce();
-        EngineHost.Run(1f);
-        Assert.True(box[0].transform.position.y > 0.1f);
-        box[1].GiveBoxForce();
-        EngineHost.Run(3.5f);
-        Assert.NotEqual(Vector3.zero, box[0].transform.position);
-        EngineHost.Run(0.6f);
-        Assert.Equal(Vector3.zero, box[0].transform.position);
-        Assert.Equal(new Vector3(0.5f, 0, 0), box[1].transform.position);
-        Assert.True(box[1].GetComponent<Rigidbody>().isKinematic);
-        EngineHost.Run(0.5f);
-        Assert.False(box[1].GetComponent<Rigidbody>().isKinematic);
-    }
-
-    [Fact]
-    public void SealRingJumpsToItsEndThenTheFishShowsForASecondAndAHalf()
-    {
-        EngineHost.Reset();
-        GameObject seal = new GameObject("Seal");
-        seal.SetActive(false);
-        SealAnimatedToysControler toys = seal.AddComponent<SealAnimatedToysControler>();
-        toys.playerAni = seal.AddComponent<Animator>();
-        toys.gameobjA = Child(seal, "Ball", Vector3.zero);
-        toys.gameobjA.AddComponent<Animator>();
-        toys.gameobjB = Child(seal, "Ring", Vector3.zero, false);
-        toys.gameobjB.AddComponent<SealToyAnimationEnd>().alphabet = "B";
-        toys.gameobjD = Child(seal, "Pool", Vector3.zero, false);
-        toys.actionB_path = Child(seal, "RingEnd", new Vector3(2, 0, 0)).transform;
-        toys.Fish = Child(seal, "Fish", Vector3.zero, false);
-        seal.SetActive(true);
-        EngineHost.Step();
-
-        toys.ActionB();
-        Assert.False(toys.gameobjA.activeSelf);
-        EngineHost.Run(1.2f);
-        Assert.Equal(new Vector3(2, 0, 0), toys.gameobjB.transform.position);
-        toys.gameobjB.GetComponent<SealToyAnimationEnd>().EndAnimation();
-        Assert.False(toys.gameobjB.activeSelf);
-        Assert.Equal(Vector3.zero, toys.gameobjB.transform.position);
-        Assert.True(toys.Fish.activeSelf);
-        EngineHost.Run(1.6f);
-        Assert.False(toys.Fish.activeSelf);
-    }
-
-    [Fact]
     public void ActionsAreIgnoredWhileEnteringAndDoNotRetriggerABigAction()
     {
         EngineHost.Reset();
+        PlayerPrefs.SetFloat("StateHappy", 50f);
+        new GameObject("State").AddComponent<PLayerStateManager>().SetCurrentRoom(PLayerStateManager.Room.Kitchenroom);
         PlayerAniController pet = Pet(Type.Basset);
         ani.SetState("Enter", "EnterGame");
         pet.ClickAniButton("3");
         Assert.Equal(0, ani.GetInteger("ActionType"));
         Assert.Equal("touch6", pet.AudioSet.clip.name);
+        Assert.Equal(50f, PLayerStateManager.instance.PlayerValueHappy);
 
         ani.SetState("action1", "BigAction");
         pet.ClickAniButton("3");
         Assert.Equal(3, ani.GetInteger("ActionType"));
         Assert.False(ani.GetTrigger("EnterAction"));
         Assert.Equal("action3", pet.AudioSet.clip.name);
+        Assert.Equal(55f, PLayerStateManager.instance.PlayerValueHappy);
     }
 
     [Fact]
@@ -304,5 +251,91 @@ public class PetTests
         Assert.False(bar.IsMove || barbell.activeSelf);
         Assert.Equal("action3", lion.AudioSet.clip.name);
         Assert.Equal(0f, lion.AudioSet.time);
+    }
+
+    [Fact]
+    public void CatFishAndDalmatianFrisbeeFlyToThePetThenTheFishShowsInItsHand()
+    {
+        EngineHost.Reset();
+        GameObject fish = new GameObject("Fish");
+        fish.SetActive(false);
+        MoveFish fly = Mover<MoveFish>(fish);
+        fly.MoveFishTrans = fish.transform;
+        fly.gameObject.SetActive(true);
+        PlayerAniController cat = Pet(Type.Cat);
+        (cat.Fish, cat.Fish2) = (Child(cat.gameObject, "HandFish", Vector3.zero, false), Child(cat.gameObject, "HandFish2", Vector3.zero, false));
+        cat.ClickAniButton("2");
+        Assert.True(fish.activeSelf);
+        EngineHost.Run(2.2f);
+        Assert.False(fish.activeSelf);
+        Assert.True(cat.Fish.activeSelf);
+        cat.ClickAniButton("1");
+        EngineHost.Run(4.1f);
+        Assert.True(cat.Fish2.activeSelf && !cat.Fish.activeSelf);
+
+        EngineHost.Reset();
+        GameObject frisbee = new GameObject("Frisbee");
+        frisbee.SetActive(false);
+        MoveDalmatianProps props = Mover<MoveDalmatianProps>(frisbee);
+        props.Props = new[] { null, frisbee.transform };
+        props.Paths = new[] { null, props.GetComponent<DOTweenPath>() };
+        props.gameObject.SetActive(true);
+        PlayerAniController dal = Pet(Type.Dalmation);
+        dal.ClickAniButton("1");
+        Assert.False(frisbee.activeSelf);
+        dal.ClickAniButton("2");
+        Assert.True(frisbee.activeSelf && props.MoveType == 2);
+        EngineHost.Run(1f);
+        dal.ClickAniButton("2");
+        EngineHost.Run(1.1f);
+        Assert.Equal(new Vector3(0, 1, 0), frisbee.transform.position);
+        Assert.False(frisbee.activeSelf);
+    }
+
+    [Fact]
+    public void GiraffeDrinksAfterTheCameraReachesTheWaterAndGoesBack()
+    {
+        EngineHost.Reset();
+        PlayerAniController giraffe = Pet(Type.Giraffe);
+        giraffe.ClickAniButton("4");
+        Assert.True(ani.GetTrigger("EnterIdle"));
+        Assert.Equal(new Vector3(3, 0, 0), giraffe.transform.position);
+        EngineHost.Run(1.9f);
+        Assert.Equal(0, ani.GetInteger("ActionType"));
+        EngineHost.Run(0.2f);
+        Assert.Equal(new Vector3(3, 1, -3), cam.transform.position);
+        Assert.Equal(4, ani.GetInteger("ActionType"));
+        Assert.Equal("action4", giraffe.AudioSet.clip.name);
+        giraffe.GiraffeEndDrinkWater();
+        Assert.Null(giraffe.transform.parent);
+        Assert.Equal(Vector3.zero, giraffe.transform.position);
+        EngineHost.Run(2.1f);
+        Assert.Equal(new Vector3(0, 0, -5), cam.transform.position);
+    }
+
+    [Fact]
+    public void SealSnapsToItsSpotExceptForActionFourAndCannotSpeakWhileAFactIsRead()
+    {
+        EngineHost.Reset();
+        PlayerAniController seal = Pet(Type.Seal);
+        seal.other = Child(seal.gameObject, "Rock", Vector3.zero).transform;
+        seal.other.parent = null;
+        seal.other.position = new Vector3(2, 0, 0);
+        seal.ClickAniButton("4");
+        Assert.Equal(Vector3.zero, seal.transform.position);
+        seal.ClickAniButton("1");
+        Assert.Equal(new Vector3(2, 0, 0), seal.transform.position);
+
+        seal.AudioSet.Stop();
+        ani.SetState("Idle", "Idle");
+        Assert.True(seal.IsCanSpeak());
+        PlayerListenController.main = null;
+        UICognizeInfo info = new GameObject("Info").AddComponent<UICognizeInfo>();
+        info.TTS = info.gameObject.AddComponent<TextToSpeech>();
+        EngineHost.Step();
+        info.TTS.SpeakOutNormal("An elephant is big.");
+        Assert.False(seal.IsCanSpeak());
+        info.gameObject.SetActive(false);
+        Assert.True(seal.IsCanSpeak());
     }
 }

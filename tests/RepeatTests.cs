@@ -103,17 +103,23 @@ public class RepeatTests
         Assert.Equal("Stop", label.text);
     }
 
-    [Fact]
-    public void EnglishMicGoesListenRecordPlayAndUnrollsTheTake()
+    // The English lesson's microphone controller (inactive) hearing the burst.
+    static EnglishGLMicController EnglishMic()
     {
         EngineHost.Reset();
         EngineHost.SetMicrophoneInput(Burst(0.5f, 1f, 3f), Hz);
         var go = new GameObject("EnglishMic");
         go.SetActive(false);
         go.AddComponent<BaiduSTT>();
-        var mic = go.AddComponent<EnglishGLMicController>();
+        return go.AddComponent<EnglishGLMicController>();
+    }
+
+    [Fact]
+    public void EnglishMicGoesListenRecordPlayAndBackToListenOnceTheTakeIsPlayed()
+    {
+        var mic = EnglishMic();
         var ui = LocaleTests.Panel();
-        go.SetActive(true);
+        mic.gameObject.SetActive(true);
 
         var seen = new List<string>();
         float recordAt = 0;
@@ -127,6 +133,7 @@ public class RepeatTests
         }
         Assert.Equal(new[] { "LISTEN", "RECORD", "PLAY" }, seen);
         Assert.Equal(mic._Had_Rec_Secs.ToString(), ui.RecTimeTxt.text);
+        Assert.Equal(mic._AvgVol.ToString(), ui.volumeTxt.text);
         Assert.InRange(mic._Had_Rec_Secs, 2.28f, 2.34f);
         Assert.InRange(Time.time - recordAt, 1.78f, 1.84f);
         Assert.Equal(1.5f, mic.AudioSouceSet.pitch);
@@ -134,25 +141,24 @@ public class RepeatTests
         Assert.InRange(first, 4700, 5000);
         Assert.InRange(last - first, 9700, 10000);
         EngineHost.Run(1f);
-        Assert.Equal("PLAY", ui.statusTxt.text);   // nothing plays the take back, so PLAY holds
-        ui.ResetCharaterAction();
-        EngineHost.Step();
+        Assert.Equal("PLAY", ui.statusTxt.text);   // MStartPlay readies the take; PLAY holds until it is played
+        mic.SendMessage("PlayerLCon_RepeatVoiceDelegate");   // the pet's playback (AIGLMicController.PlayBack)
+        float playAt = Time.time, play = (mic._Had_Rec_Secs - 0.8f / 3) / 1.5f;
+        while (ui.statusTxt.text == "PLAY" && Time.time < playAt + 3)
+            EngineHost.Step();
         Assert.Equal("LISTEN", ui.statusTxt.text);
+        Assert.InRange(Time.time - playAt, play - 0.01f, play + 0.03f);
+        Assert.False(mic.AudioSouceSet.isPlaying);
     }
 
     [Fact]
     public void EnglishInputControllerListensOnlyWhileThePlayerIsToSpeak()
     {
-        EngineHost.Reset();
-        EngineHost.SetMicrophoneInput(Burst(0.5f, 1f, 3f), Hz);
-        var go = new GameObject("EnglishMic");
-        go.SetActive(false);
-        go.AddComponent<BaiduSTT>();
-        var mic = go.AddComponent<EnglishGLMicController>();
+        var mic = EnglishMic();
         mic.currentSttType = EnglishGLMicController.STTType.BaiduSTT;
-        go.AddComponent<EnglishGLIptController>();
+        mic.gameObject.AddComponent<EnglishGLIptController>();
         EnglishDialogue.isPlayerSpeaking = false;
-        go.SetActive(true);
+        mic.gameObject.SetActive(true);
         EngineHost.Run(1f);
         Assert.Equal(EnglishGLMicController.StatusEnum.NONE, mic._Status);
         EnglishDialogue.isPlayerSpeaking = true;

@@ -45,7 +45,8 @@ public class Farm : MonoBehaviour
 
     /// <summary>
     /// The player's experience (the pet's, saved under PlayerPrefsKey). The farm UI shows no exp,
-    /// so changeUi (false at every call) has nothing more to refresh here.
+    /// so changeUi (false at every call) has nothing more to refresh here. PLayerStateManager lives in
+    /// GameScene (its exp change is private) and reads the saved exp in its Awake when the player returns.
     /// </summary>
     public void ChangeCurrentExp(float exp, bool changeUi)
     {

@@ -275,14 +275,14 @@ public class UIHUD : MonoBehaviour {
             // turned off, so it reopens from that position. Every room is turned off before the
             // chosen one is turned on.
             if (outdoor_camera) {
-                if (outdoor_camera.GetComponentInChildren<LivingRoomCameraController>(true).gameObject.activeSelf) {
+                if (outdoor_camera.GetComponentInChildren<LivingRoomCameraController>().gameObject.activeSelf) {
                     outdoor_camera.GetComponentInChildren<LivingRoomCameraController>().MoveInitPostionIm();
                 }
                 outdoor_camera.SetActive(false);
                 outdoor_player.SetActive(false);
             }
             if (livingroom_camera) {
-                if (livingroom_camera.GetComponentInChildren<LivingRoomCameraController>(true).gameObject.activeSelf) {
+                if (livingroom_camera.GetComponentInChildren<LivingRoomCameraController>().gameObject.activeSelf) {
                     livingroom_camera.GetComponentInChildren<LivingRoomCameraController>().MoveInitPostionIm();
                 }
                 livingroom_camera.SetActive(false);
@@ -292,7 +292,7 @@ public class UIHUD : MonoBehaviour {
                 }
             }
             if (bedroom_camera) {
-                if (bedroom_camera.GetComponentInChildren<LivingRoomCameraController>(true).gameObject.activeSelf) {
+                if (bedroom_camera.GetComponentInChildren<LivingRoomCameraController>().gameObject.activeSelf) {
                     bedroom_camera.GetComponentInChildren<LivingRoomCameraController>().MoveInitPostionIm();
                 }
                 bedroom_camera.SetActive(false);
@@ -302,7 +302,7 @@ public class UIHUD : MonoBehaviour {
                 }
             }
             if (kitchen_camera) {
-                if (kitchen_camera.GetComponentInChildren<LivingRoomCameraController>(true).gameObject.activeSelf) {
+                if (kitchen_camera.GetComponentInChildren<LivingRoomCameraController>().gameObject.activeSelf) {
                     kitchen_camera.GetComponentInChildren<LivingRoomCameraController>().MoveInitPostionIm();
                 }
                 kitchen_camera.SetActive(false);
@@ -311,7 +311,7 @@ public class UIHUD : MonoBehaviour {
 
             }
             if (bathroom_camera) {
-                if (bathroom_camera.GetComponentInChildren<LivingRoomCameraController>(true).gameObject.activeSelf) {
+                if (bathroom_camera.GetComponentInChildren<LivingRoomCameraController>().gameObject.activeSelf) {
                     bathroom_camera.GetComponentInChildren<LivingRoomCameraController>().MoveInitPostionIm();
                 }
                 bathroom_camera.SetActive(false);

@@ -89,7 +89,7 @@ public static class AssistantScene
         GameObject assistant = new GameObject("Assistant");
         assistant.SetActive(false);
         StateMachine fsm = assistant.AddComponent<ICodeBehaviour>().stateMachine;
-        fsm.AddVariable(new FsmVariable { Name = "Reply" }).onVariableChange.AddListener(v => Debug.Log("[ICode] Reply = " + v));
+        fsm.AddVariable(new FsmInt { Name = "Reply" }).onVariableChange.AddListener(v => Debug.Log("[ICode] Reply = " + v));
         fsm.AddVariable(new FsmBool { Name = "Repeat" });
         PlayerListenController controller = assistant.AddComponent<PlayerListenController>();
         PlayerPrefsKey.Locale = System.Environment.GetEnvironmentVariable("LOCALE") ?? "en";

@@ -29,7 +29,7 @@ namespace ICode
         public void Invoke(object value) { foreach (Action<object> c in calls.ToArray()) c(value); }
     }
 
-    /// <summary>A named value; setting a different value raises onVariableChange with it.</summary>
+    /// <summary>A named value; every set raises onVariableChange with the value, also an unchanged one.</summary>
     public class FsmVariable
     {
         public string Name;
@@ -41,7 +41,6 @@ namespace ICode
             get { return value; }
             set
             {
-                if (Equals(this.value, value)) return;
                 this.value = value;
                 onVariableChange.Invoke(value);
             }

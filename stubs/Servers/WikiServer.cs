@@ -1,4 +1,4 @@
-// Stand-in for the wiki summary server (as Wikipedia's page summaries): a local HTTP server answering from the article files in stubs/Servers/wiki/<lang>/<title>.txt.
+// Stand-in for the wiki summary server (as Wikipedia's page summaries): a local HTTP server answering from the article files in stubs/Servers/wiki/<lang>/<title>.txt (a first line saying what it is, then the text).
 using System;
 using System.IO;
 using System.Net;
@@ -49,7 +49,8 @@ public sealed class WikiServer : LocalServer
             body = "error: no article \"" + title + "\"";
             return 404;
         }
-        string[] parts = File.ReadAllText(file).Trim().Split(new[] { ". " }, StringSplitOptions.None);
+        string text = File.ReadAllText(file);
+        string[] parts = text.Substring(text.IndexOf('\n') + 1).Trim().Split(new[] { ". " }, StringSplitOptions.None);
         int n = Math.Max(1, Math.Min(sentences, parts.Length));
         body = string.Join(". ", parts, 0, n) + (n < parts.Length ? "." : "");
         return 200;

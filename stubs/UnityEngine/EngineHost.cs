@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: EngineHost, a static world that runs frames (the host's addition), plus the lifecycle it drives.
+// Stand-in for Unity's player loop: EngineHost, a static world that runs frames (the host's addition), the lifecycle it drives, and Time, Input, Debug, Application, Screen, SleepTimeout.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -364,8 +364,8 @@ namespace UnityEngine
         public static void MouseMove(float x, float y) => Input.Queue(3, KeyCode.None, new Vector3(x, y, 0));
         public static void MouseUp(float x, float y) => Input.Queue(4, KeyCode.None, new Vector3(x, y, 0));
         public static void Tap(float x, float y) { MouseDown(x, y); MouseUp(x, y); }
-        public static void Say(string words) => heard.Enqueue(words);
-        internal static bool TryHear(out string words) => heard.TryDequeue(out words);
+        public static void Say(string words) { lock (heard) heard.Enqueue(words); }
+        internal static bool TryHear(out string words) { lock (heard) return heard.TryDequeue(out words); }
 
         public static void RegisterAsset(string path, Object asset)
         {
