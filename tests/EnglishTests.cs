@@ -193,10 +193,8 @@ public class EnglishTests
         d._eGLMic.currentSttType = EnglishGLMicController.STTType.BaiduSTT;
         d.GetComponent<BaiduSTT>().url = SpeechServer.Start().Url;
         new GameObject("MicInput").AddComponent<EnglishGLIptController>();
-        // At 10000 Hz: two takes of 0.6 s voice, from 0.5 s and from 2.5 s of microphone time.
-        float[] takes = new float[31000];
-        for (int i = 0; i < takes.Length; i++) takes[i] = i % 20000 >= 5000 && i % 20000 < 11000 ? 0.5f : 0f;
-        EngineHost.SetMicrophoneInput(takes, 10000);
+        // Two takes of 0.6 s voice, from 0.5 s and from 2.5 s of microphone time.
+        EngineHost.SetMicrophoneInput(RepeatTests.Burst(0.5f, 0.6f, 1.4f).Concat(RepeatTests.Burst(0f, 0.6f, 0f)).ToArray(), RepeatTests.Hz);
         EngineHost.Say("I like apples");
         EngineHost.Say("my name is Tom");
         EngineHost.Run(9f);

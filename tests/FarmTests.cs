@@ -38,18 +38,23 @@ public class FarmTests
         Object.FindObjectOfType<UIFarm>().ButtonSelectPlant(GameObject.Find("Plant" + plant).GetComponent<UILabel>());
     }
 
-    // A field as an earlier run left it.
-    static void Saved(string field, int tag, int stage)
-    {
-        PlayerPrefsKey.SetFameIsUse(field, true);
-        PlayerPrefsKey.SetFameTagNum(field, tag);
-        PlayerPrefsKey.SetFameTypeNum(field, stage);
-    }
-
     static void Farm()
     {
         FarmScene.Build();
         EngineHost.Step();
+    }
+
+    // The farm as an earlier run left it: plant 1 at stage 2 on Field1 and at stage 3 on Field2.
+    static void Grown()
+    {
+        EngineHost.Reset();
+        for (int n = 1; n <= 2; n++)
+        {
+            PlayerPrefsKey.SetFameIsUse("Field" + n, true);
+            PlayerPrefsKey.SetFameTagNum("Field" + n, 0);
+            PlayerPrefsKey.SetFameTypeNum("Field" + n, n + 1);
+        }
+        Farm();
     }
 
     [Fact]
@@ -95,10 +100,7 @@ public class FarmTests
     [Fact]
     public void CareIsAskedOnlyBelowStage3()
     {
-        EngineHost.Reset();
-        Saved("Field1", 0, 2);
-        Saved("Field2", 0, 3);
-        Farm();
+        Grown();
         EngineHost.Run(3.1f);
         Assert.True(Asks(Field(1)));
         Assert.False(Asks(Field(2)));
@@ -112,10 +114,7 @@ public class FarmTests
     [Fact]
     public void SellingIsOfferedOnlyAtStage3AndNotDuringASale()
     {
-        EngineHost.Reset();
-        Saved("Field1", 0, 2);
-        Saved("Field2", 0, 3);
-        Farm();
+        Grown();
         Tap(424, 360);
         Assert.False(Field(1).objsell.activeSelf);
         Tap(640, 360);

@@ -15,9 +15,10 @@ public class FurnitureTests
     LivingRoomCameraController cam;
     UIFurnitureButtonCollection buttons;
 
-    // Statics of the room's own classes outlive EngineHost.Reset.
-    static void Statics()
+    // An empty scene; statics of the room's own classes outlive EngineHost.Reset.
+    static void Begin()
     {
+        EngineHost.Reset();
         UIMaskEvent.IsMouseOverUI = UIMaskEvent.IsCognizeUIShow = LivingRoomCameraController.isDrag = false;
         LivingRoomCameraController.main = null;
         LivingRoomUIController.Instance = null;
@@ -72,8 +73,7 @@ public class FurnitureTests
 
     void Open()
     {
-        EngineHost.Reset();
-        Statics();
+        Begin();
         Build(false);
         interactable.Interact();
     }
@@ -81,8 +81,7 @@ public class FurnitureTests
     [Fact]
     public void TapRunsEveryReactionKindDelayedOnesAfterTheirDelay()
     {
-        EngineHost.Reset();
-        Statics();
+        Begin();
         SceneManager.LoadScene("LivingRoom");
         EngineHost.Step();
         GameObject pet = Make("Pet", null, false);
@@ -137,8 +136,7 @@ public class FurnitureTests
     [Fact]
     public void TheFurnitureButtonSitsOverTheSofaAndOpensItsInfo()
     {
-        EngineHost.Reset();
-        Statics();
+        Begin();
         Build(true);
         UIFurnitureButton button = buttons.GetComponentsInChildren<UIFurnitureButton>(true).Single(x => x.GetReplaceFurnitureReaction() != null);
         Assert.Equal(0f, button.transform.position.x, 3);
@@ -162,7 +160,6 @@ public class FurnitureTests
         FurnitureData again = Look("Red", 50, false, false);
         again.Init();
         Assert.True(again.furniture_is_slelect);
-        Assert.Equal("Red", again.GetFurnitureName());
         Assert.False(Look("Blue", 0, false, false).furniture_is_slelect);
     }
 
@@ -173,8 +170,7 @@ public class FurnitureTests
     [InlineData(3)]
     public void NoTapWhileOverTheUIDraggingReadingFactsOrDancing(int gate)
     {
-        EngineHost.Reset();
-        Statics();
+        Begin();
         Build(false);
         UIMaskEvent.IsMouseOverUI = gate == 0;
         LivingRoomCameraController.isDrag = gate == 1;

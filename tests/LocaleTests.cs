@@ -5,10 +5,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static AssistantTests;
+using static RepeatTests;
 
 public class LocaleTests : IDisposable
 {
-    const int Hz = 10000;
     const string Apology = "Sorry, I do not understand what you're saying!";
     readonly TextWriter stdout = Console.Out;
     readonly StringWriter printed = new StringWriter();
@@ -18,16 +18,6 @@ public class LocaleTests : IDisposable
     public void Dispose()
     {
         Console.SetOut(stdout);
-    }
-
-    // Alternating silence and 440 Hz voice, in seconds.
-    static float[] Voice(params float[] spans)
-    {
-        List<float> s = new List<float>();
-        for (int k = 0; k < spans.Length; k++)
-            for (int i = 0; i < (int)(spans[k] * Hz); i++)
-                s.Add(k % 2 == 1 ? 0.5f * Mathf.Sin(2 * Mathf.PI * 440 * i / Hz) : 0f);
-        return s.ToArray();
     }
 
     // The panel that drives the microphone cycle (BaiduRest.GLIptController) with its three labels.
@@ -86,7 +76,7 @@ public class LocaleTests : IDisposable
     public void TakeThroughBaiduReachesHandle()
     {
         EngineHost.Reset();
-        EngineHost.SetMicrophoneInput(Voice(0.5f, 0.6f, 3f), Hz);
+        EngineHost.SetMicrophoneInput(Burst(0.5f, 0.6f, 3f), Hz);
         Build("en", true, Cmd("how are you", PlayerListenStatus.Chat, "Friend", "I am fine."));
         Panel();
         EngineHost.Say("how are you");
@@ -114,7 +104,7 @@ public class LocaleTests : IDisposable
         EngineHost.Reset();
         Console.SetOut(printed);
         PlayerListenController.main = null;
-        EngineHost.SetMicrophoneInput(Voice(0.5f, 0.6f, 2f, 0.6f, 3f), Hz);
+        EngineHost.SetMicrophoneInput(Burst(0.5f, 0.6f, 2f).Concat(Burst(0f, 0.6f, 3f)).ToArray(), Hz);
         GameObject go = new GameObject("Study");
         go.SetActive(false);
         go.AddComponent<BaiduSTT>().url = SpeechServer.Start().Url;
@@ -137,7 +127,7 @@ public class LocaleTests : IDisposable
     public void IsRepeatOnlyWithATakeWhichIsThenPlayedBack()
     {
         EngineHost.Reset();
-        EngineHost.SetMicrophoneInput(Voice(0.5f, 0.6f, 3f), Hz);
+        EngineHost.SetMicrophoneInput(Burst(0.5f, 0.6f, 3f), Hz);
         Build("en", true);
         EngineHost.Step();
         Assert.False(mic.isRepeat());

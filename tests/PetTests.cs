@@ -5,6 +5,7 @@ using DG.Tweening;
 using RootMotion.FinalIK;
 using UnityEngine;
 using Xunit;
+using static HomeScene;
 using Type = PlayerAniController.PlayerType;
 
 public class PetTests
@@ -14,10 +15,8 @@ public class PetTests
 
     internal static GameObject Child(GameObject parent, string name, Vector3 at, bool active = true)
     {
-        GameObject g = new GameObject(name);
-        g.transform.parent = parent.transform;
+        GameObject g = Make(name, parent.transform, active);
         g.transform.position = at;
-        g.SetActive(active);
         return g;
     }
 
@@ -26,8 +25,7 @@ public class PetTests
     // A mover with its DOTweenPath and prop.
     static T Mover<T>(GameObject prop) where T : MonoBehaviour
     {
-        GameObject g = new GameObject(typeof(T).Name);
-        g.SetActive(false);
+        GameObject g = Make(typeof(T).Name, null, false);
         DOTweenPath path = g.AddComponent<DOTweenPath>();
         path.autoPlay = false;
         path.wps.AddRange(new[] { new Vector3(1, 1, 0), new Vector3(0, 1, 0) });
@@ -41,8 +39,7 @@ public class PetTests
     // Main camera, the bear's movers, the pet with its colliders, audio, face and eyes.
     PlayerAniController Pet(Type type)
     {
-        GameObject c = new GameObject("Main Camera");
-        c.SetActive(false);
+        GameObject c = Make("Main Camera", null, false);
         c.tag = "MainCamera";
         c.transform.position = new Vector3(0, 0, -5);
         cam = c.AddComponent<Camera>();
@@ -60,8 +57,7 @@ public class PetTests
             fly.gameObject.SetActive(true);
         }
 
-        GameObject go = new GameObject("Player");
-        go.SetActive(false);
+        GameObject go = Make("Player", null, false);
         ani = go.AddComponent<Animator>();
         ani.SetState("Idle", "Idle");
         PlayerAniController p = go.AddComponent<PlayerAniController>();
@@ -257,8 +253,7 @@ public class PetTests
     public void CatFishAndDalmatianFrisbeeFlyToThePetThenTheFishShowsInItsHand()
     {
         EngineHost.Reset();
-        GameObject fish = new GameObject("Fish");
-        fish.SetActive(false);
+        GameObject fish = Make("Fish", null, false);
         MoveFish fly = Mover<MoveFish>(fish);
         fly.MoveFishTrans = fish.transform;
         fly.gameObject.SetActive(true);
@@ -274,8 +269,7 @@ public class PetTests
         Assert.True(cat.Fish2.activeSelf && !cat.Fish.activeSelf);
 
         EngineHost.Reset();
-        GameObject frisbee = new GameObject("Frisbee");
-        frisbee.SetActive(false);
+        GameObject frisbee = Make("Frisbee", null, false);
         MoveDalmatianProps props = Mover<MoveDalmatianProps>(frisbee);
         props.Props = new[] { null, frisbee.transform };
         props.Paths = new[] { null, props.GetComponent<DOTweenPath>() };
@@ -318,8 +312,7 @@ public class PetTests
     {
         EngineHost.Reset();
         PlayerAniController seal = Pet(Type.Seal);
-        seal.other = Child(seal.gameObject, "Rock", Vector3.zero).transform;
-        seal.other.parent = null;
+        seal.other = new GameObject("Rock").transform;
         seal.other.position = new Vector3(2, 0, 0);
         seal.ClickAniButton("4");
         Assert.Equal(Vector3.zero, seal.transform.position);

@@ -1,6 +1,7 @@
 using RootMotion.FinalIK;
 using UnityEngine;
 using Xunit;
+using static HomeScene;
 using static PetTests;
 
 public class PetToysTests
@@ -9,8 +10,7 @@ public class PetToysTests
     public void HitBoxesReturnToTheirStartFourAndAHalfSecondsAfterTheLastHit()
     {
         EngineHost.Reset();
-        GameObject boxes = new GameObject("Boxes");
-        boxes.SetActive(false);
+        GameObject boxes = Make("Boxes", null, false);
         boxes.AddComponent<BoxControler>();
         BoxTrriger[] box = new BoxTrriger[2];
         for (int i = 0; i < 2; i++)
@@ -40,8 +40,7 @@ public class PetToysTests
     public void SealRingJumpsToItsEndThenTheFishShowsForASecondAndAHalf()
     {
         EngineHost.Reset();
-        GameObject seal = new GameObject("Seal");
-        seal.SetActive(false);
+        GameObject seal = Make("Seal", null, false);
         SealAnimatedToysControler toys = seal.AddComponent<SealAnimatedToysControler>();
         toys.playerAni = seal.AddComponent<Animator>();
         toys.gameobjA = Child(seal, "Ball", Vector3.zero);
@@ -65,12 +64,12 @@ public class PetToysTests
         EngineHost.Run(1.6f);
         Assert.False(toys.Fish.activeSelf);
     }
+
     [Fact]
     public void BassetFrisbeeJumpsToItsSpotOneToyAtATime()
     {
         EngineHost.Reset();
-        GameObject dog = new GameObject("Basset");
-        dog.SetActive(false);
+        GameObject dog = Make("Basset", null, false);
         Animator ani = dog.AddComponent<Animator>();
         BassetAnimatedToysControler toys = dog.AddComponent<BassetAnimatedToysControler>();
         toys.gameobjA = Child(dog, "Frisbee", Vector3.zero);

@@ -6,10 +6,10 @@ using Xunit;
 
 public class RepeatTests
 {
-    const int Hz = 10000;
+    internal const int Hz = 10000;
 
     // A 440 Hz tone burst of the given amplitude between two silences, at 10000 Hz.
-    static float[] Burst(float before, float tone, float after, float amp = 0.5f)
+    internal static float[] Burst(float before, float tone, float after, float amp = 0.5f)
     {
         var s = new float[(int)((before + tone + after) * Hz)];
         for (int i = (int)(before * Hz); i < (int)((before + tone) * Hz); i++)
@@ -26,8 +26,11 @@ public class RepeatTests
         return (first, last);
     }
 
-    static RepeatStateMachine Pet(bool withAnimation, out AudioSource src, out Animator anim, out UILabel label)
+    // An empty scene whose microphone hears `input`, and the pet.
+    static RepeatStateMachine Pet(float[] input, bool withAnimation, out AudioSource src, out Animator anim, out UILabel label)
     {
+        EngineHost.Reset();
+        EngineHost.SetMicrophoneInput(input, Hz);
         label = new GameObject("StateLabel").AddComponent<UILabel>();
         var pet = new GameObject("Pet");
         pet.SetActive(false);
@@ -59,9 +62,7 @@ public class RepeatTests
     [Fact]
     public void RepeatListensToABurstAndPlaysTheTakeBack()
     {
-        EngineHost.Reset();
-        EngineHost.SetMicrophoneInput(Burst(0.5f, 1f, 3f), Hz);
-        var repeat = Pet(true, out var src, out var anim, out var label);
+        var repeat = Pet(Burst(0.5f, 1f, 3f), true, out var src, out var anim, out var label);
         EngineHost.Run(0.3f);
         Assert.Equal("PlayAction", label.text);   // waits until the pet can speak
         anim.SetState("idle", "Idle");
@@ -217,9 +218,7 @@ public class RepeatTests
     [Fact]
     public void TheTakeKeepsTheHalfSecondBeforeTheTriggerAcrossTheRingsWrap()
     {
-        EngineHost.Reset();
-        EngineHost.SetMicrophoneInput(Burst(3.3f, 0.4f, 3f), Hz);
-        var repeat = Pet(false, out var src, out _, out var label);
+        var repeat = Pet(Burst(3.3f, 0.4f, 3f), false, out var src, out _, out var label);
         repeat._Mic_Max_Rec_Sec = 3;   // the idle ring is 30000 samples; the burst comes at about 3000
         repeat.currentState = RepeatStateMachine.AnimalsStates.Idle;
         Assert.InRange(Until(label, "Listen"), 3.3f, 3.36f);
@@ -232,9 +231,7 @@ public class RepeatTests
     [Fact]
     public void ListenEndsEarlyBeforeTheClipIsFull()
     {
-        EngineHost.Reset();
-        EngineHost.SetMicrophoneInput(Burst(0.5f, 10f, 0f), Hz);
-        var repeat = Pet(false, out var src, out _, out var label);
+        var repeat = Pet(Burst(0.5f, 10f, 0f), false, out var src, out _, out var label);
         repeat._Mic_Max_Rec_Sec = 3;
         repeat.currentState = RepeatStateMachine.AnimalsStates.Idle;
         float listenAt = Until(label, "Listen");
@@ -246,9 +243,7 @@ public class RepeatTests
     [Fact]
     public void AVolumeWindowOfAtMost100SamplesReadsAsSilence()
     {
-        EngineHost.Reset();
-        EngineHost.SetMicrophoneInput(Burst(0f, 2f, 0f), Hz);
-        var repeat = Pet(false, out _, out _, out var label);
+        var repeat = Pet(Burst(0f, 2f, 0f), false, out _, out _, out var label);
         repeat.currentState = RepeatStateMachine.AnimalsStates.Idle;
         EngineHost.Step(0.004f);   // 40 samples recorded
         EngineHost.Step(0.004f);   // 80

@@ -172,7 +172,7 @@ public class CreateMesh : MonoBehaviour
 
     private static float Distance(Vector3 p, float x, float y)
     {
-        return (float)System.Math.Sqrt((p.x - x) * (p.x - x) + (p.y - y) * (p.y - y));
+        return Vector3.Distance(p, new Vector3(x, y, p.z));
     }
 
     /// <summary>

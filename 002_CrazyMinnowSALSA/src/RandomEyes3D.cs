@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace CrazyMinnow.SALSA
 {
-	public class RandomEyes3D : MonoBehaviour
-	{
-	}
+    public class RandomEyes3D : MonoBehaviour
+    {
+    }
 }

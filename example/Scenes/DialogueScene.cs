@@ -27,7 +27,7 @@ public static class DialogueScene
         }
     }
 
-    public static AssessDialogue Questions = new AssessDialogue
+    static readonly AssessDialogue Questions = new AssessDialogue
     {
         topic = "Meeting",
         dialogue = new[]

@@ -1,6 +1,5 @@
 // Stand-in for AUP (Android Ultimate Plugin) speech recognizer and text-to-speech: printed speech, host-fed phrases, engine time.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public enum SpeechLocale { ENGLISH = 0, US = 1 }
@@ -25,13 +24,12 @@ namespace AUP
     public abstract class EnginePlugin<T> where T : EnginePlugin<T>, new()
     {
         static T instance;
-        protected readonly List<Action> nextFrame = new List<Action>();
 
         static EnginePlugin()
         {
             EngineHost.OnReset += () =>
             {
-                if (instance != null) EngineHost.OnFrame -= instance.Frame;
+                if (instance != null) EngineHost.OnFrame -= instance.Tick;
                 instance = null;
             };
         }
@@ -41,51 +39,40 @@ namespace AUP
             if (instance == null)
             {
                 instance = new T();
-                EngineHost.OnFrame += instance.Frame;
+                EngineHost.OnFrame += instance.Tick;
             }
             return instance;
         }
 
-        public int debug;
-        public void SetDebug(int debug) { this.debug = debug; }
+        /// <summary>Plugin logging: nothing to switch here.</summary>
+        public void SetDebug(int debug) { }
 
-        void Frame(float dt)
-        {
-            Action[] due = nextFrame.ToArray();
-            nextFrame.Clear();
-            foreach (Action a in due) a();
-            Tick(dt);
-        }
-
-        protected abstract void Tick(float dt);
+        internal abstract void Tick(float dt);
     }
 
     /// <summary>Speech recognizer: while listening it hears the next phrase the host says (EngineHost.Say).</summary>
     public class SpeechPlugin : EnginePlugin<SpeechPlugin>
     {
         /// <summary>Seconds of listening with nothing heard before ERROR_SPEECH_TIMEOUT.</summary>
-        public static float TimeoutSeconds = 5f;
+        const float TimeoutSeconds = 5f;
 
         public event Action<string> onReadyForSpeech, onBeginningOfSpeech, onEndOfSpeech, onResults;
         public event Action<int> onError;
 
-        bool inited, beep, partial, modal;
+        bool inited, beep;
         public bool IsListening { get; private set; }
-        public string Locale { get; private set; }
-        public int MaxResults { get; private set; }
         float listened;
 
         public void Init() { inited = true; }
         public bool CheckSpeechRecognizerSupport() { return inited; }
         public void EnableBeep(bool enable) { beep = enable; }
-        public void EnablePartialResult(bool enable) { partial = enable; }
-        public void EnableModal(bool enable) { modal = enable; }
+        // Partial results and the modal dialog change nothing for a phrase heard whole.
+        public void EnablePartialResult(bool enable) { }
+        public void EnableModal(bool enable) { }
 
-        /// <summary>Starts (or restarts) listening; onResults gets the phrase heard (the format of comma-separated alternatives).</summary>
+        /// <summary>Starts (or restarts) listening in any language; onResults gets the phrase heard (the format of comma-separated alternatives).</summary>
         public void StartListeningWithHackExtraLanguage(int maxResults, string locale)
         {
-            MaxResults = maxResults;
-            Locale = locale;
             IsListening = true;
             listened = -1f;
             if (beep) Debug.Log("[Beep]");
@@ -95,7 +82,7 @@ namespace AUP
         public void Cancel() { IsListening = false; }
         public void StopCancel() { IsListening = false; }
 
-        protected override void Tick(float dt)
+        internal override void Tick(float dt)
         {
             if (!IsListening) return;
             if (listened < 0f)
@@ -130,24 +117,16 @@ namespace AUP
         public event Action<int> OnInit, OnChangeLocale;
         public event Action<string> OnStartSpeech, OnEndSpeech, OnErrorSpeech;
 
-        bool initialized;
+        bool initialized, initPending;
         string utterance;
         float remaining;
         public SpeechLocale Locale { get; private set; }
-        public float Pitch { get; private set; } = 1f;
         public float SpeechRate { get; private set; } = 1f;
-        public int Volume { get; private set; }
-        public bool BroadcastRegistered { get; private set; } = true;
-
-        public static float Duration(string text, float rate)
-        {
-            return (0.5f + 0.06f * (text ?? "").Length) / (rate > 0f ? rate : 1f);
-        }
 
         public void Initialize()
         {
             initialized = true;
-            nextFrame.Add(() => OnInit?.Invoke(1));
+            initPending = true;
         }
 
         public bool isInitialized() { return initialized; }
@@ -162,7 +141,7 @@ namespace AUP
             }
             if (!string.IsNullOrEmpty(text)) Debug.Log("[TTS] " + text);
             utterance = utteranceId ?? "";
-            remaining = Duration(text, SpeechRate);
+            remaining = (0.5f + 0.06f * (text ?? "").Length) / (SpeechRate > 0f ? SpeechRate : 1f);
             OnStartSpeech?.Invoke(utteranceId);
         }
 
@@ -172,8 +151,11 @@ namespace AUP
             initialized = false;
         }
 
-        public void UnRegisterBroadcastEvent() { BroadcastRegistered = false; }
-        public void RegisterBroadcastEvent() { BroadcastRegistered = true; }
+        // The printed voice has no pitch or volume, and no paused app to tell the plugin about.
+        public void UnRegisterBroadcastEvent() { }
+        public void RegisterBroadcastEvent() { }
+        public void SetPitch(float pitch) { }
+        public void IncreaseMusicVolumeByValue(int value) { }
 
         public void SetLocale(SpeechLocale locale)
         {
@@ -181,12 +163,15 @@ namespace AUP
             OnChangeLocale?.Invoke(initialized ? 1 : -1);
         }
 
-        public void SetPitch(float pitch) { Pitch = pitch; }
         public void SetSpeechRate(float speechRate) { SpeechRate = speechRate; }
-        public void IncreaseMusicVolumeByValue(int value) { Volume = value; }
 
-        protected override void Tick(float dt)
+        internal override void Tick(float dt)
         {
+            if (initPending)
+            {
+                initPending = false;
+                OnInit?.Invoke(1);
+            }
             if (utterance == null) return;
             remaining -= dt;
             if (remaining > 0f) return;

@@ -12,10 +12,10 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InBack, OutBack }
-    public enum PathType { Linear, CatmullRom }
-    public enum PathMode { Ignore, Full3D }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum Ease { Linear, InOutSine, InQuad, OutQuad, OutBack }
+    public enum PathType { CatmullRom }
+    public enum PathMode { Full3D }
+    public enum RotateMode { LocalAxisAdd }
 
     public abstract class Tween
     {
@@ -56,14 +56,8 @@ namespace DG.Tweening
             switch (e)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
-                case Ease.OutSine: return MathF.Sin(t * MathF.PI / 2f);
                 case Ease.InOutSine: return (1f - MathF.Cos(MathF.PI * t)) / 2f;
                 case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-                case Ease.InBack: return t * t * ((s + 1f) * t - s);
                 case Ease.OutBack: t -= 1f; return t * t * ((s + 1f) * t + s) + 1f;
                 default: return t * (2f - t);   // OutQuad, DOTween's default
             }
@@ -114,13 +108,12 @@ namespace DG.Tweening
             }
         }
 
-        internal static int KillTarget(Component target, bool complete)
+        internal static int KillTarget(Component target)
         {
             int n = 0;
             foreach (var t in tweens.ToArray())
             {
                 if (t.killed || !ReferenceEquals(t.target, target)) continue;
-                if (complete) { t.autoKill = true; t.Complete(); }
                 Kill(t);
                 n++;
             }
@@ -146,9 +139,9 @@ namespace DG.Tweening
             return TweenRunner.Add(new Tweener(), t, duration, startup);
         }
 
-        public static int DOKill(this Component target, bool complete = false)
+        public static int DOKill(this Component target)
         {
-            return TweenRunner.KillTarget(target, complete);
+            return TweenRunner.KillTarget(target);
         }
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
@@ -191,25 +184,13 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        /// <summary>LocalAxisAdd: turns by endValue (Euler degrees) about the local axes.</summary>
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
             return To(target, duration, () =>
             {
-                var s = target.rotation;
-                var ls = target.localRotation;
-                var se = s.eulerAngles;
-                var e = Quaternion.Euler(endValue);
-                switch (mode)
-                {
-                    case RotateMode.LocalAxisAdd:
-                        return p => target.localRotation = ls * Quaternion.Euler(endValue * p);
-                    case RotateMode.WorldAxisAdd:
-                        return p => target.rotation = Quaternion.Euler(endValue * p) * s;
-                    case RotateMode.FastBeyond360:
-                        return p => target.rotation = Quaternion.Euler(TweenRunner.V(se, endValue, p));
-                    default:
-                        return p => target.rotation = p >= 1f ? e : Quaternion.Lerp(s, e, p);
-                }
+                var s = target.localRotation;
+                return p => target.localRotation = s * Quaternion.Euler(endValue * p);
             });
         }
 
@@ -244,7 +225,7 @@ namespace DG.Tweening
             return 1f + r * (float)(TweenRunner.rng.NextDouble() * 2.0 - 1.0);
         }
 
-        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
             int jumps = Math.Max(1, numJumps);
             return TweenRunner.Add(new Sequence(), target, duration, () =>
@@ -255,12 +236,13 @@ namespace DG.Tweening
                     var v = TweenRunner.V(s, endValue, p);
                     float k = p * jumps, f = p >= 1f ? 0f : k - MathF.Floor(k);
                     float y = v.y + 4f * jumpPower * f * (1f - f);
-                    target.position = snapping ? new Vector3(MathF.Round(v.x), MathF.Round(y), MathF.Round(v.z)) : new Vector3(v.x, y, v.z);
+                    target.position = new Vector3(v.x, y, v.z);
                 };
             });
         }
 
-        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        /// <summary>A Catmull-Rom curve from the current position through the waypoints, at even speed along its chords.</summary>
+        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType, PathMode pathMode, int resolution = 10, Color? gizmoColor = null)
         {
             return To(target, duration, () =>
             {
@@ -268,15 +250,12 @@ namespace DG.Tweening
                 pts.AddRange(path);
                 var len = new float[pts.Count];     // distance along the path at each waypoint
                 for (int i = 1; i < pts.Count; i++)
-                {
-                    Vector3 a = pts[i - 1], b = pts[i];
-                    len[i] = len[i - 1] + MathF.Sqrt((b.x - a.x) * (b.x - a.x) + (b.y - a.y) * (b.y - a.y) + (b.z - a.z) * (b.z - a.z));
-                }
-                return p => target.position = PathPoint(pts, len, pathType, p);
+                    len[i] = len[i - 1] + Vector3.Distance(pts[i - 1], pts[i]);
+                return p => target.position = PathPoint(pts, len, p);
             });
         }
 
-        static Vector3 PathPoint(List<Vector3> pts, float[] len, PathType type, float p)
+        static Vector3 PathPoint(List<Vector3> pts, float[] len, float p)
         {
             int last = pts.Count - 1;
             if (p >= 1f || last == 0) return pts[last];
@@ -285,7 +264,6 @@ namespace DG.Tweening
             while (i < last - 1 && len[i + 1] <= d) i++;
             float seg = len[i + 1] - len[i];
             float u = seg > 0f ? (d - len[i]) / seg : 0f;
-            if (type == PathType.Linear) return TweenRunner.V(pts[i], pts[i + 1], u);
             Vector3 p0 = pts[Math.Max(0, i - 1)], p1 = pts[i], p2 = pts[i + 1], p3 = pts[Math.Min(last, i + 2)];
             return new Vector3(Cr(p0.x, p1.x, p2.x, p3.x, u), Cr(p0.y, p1.y, p2.y, p3.y, u), Cr(p0.z, p1.z, p2.z, p3.z, u));
         }

@@ -7,17 +7,13 @@ namespace DG.Tweening
     public class DOTweenPath : MonoBehaviour
     {
         public float duration = 1f;
-        public float delay;
-        public Ease easeType = Ease.OutQuad;
-        public PathType pathType = PathType.CatmullRom;
         public bool autoPlay = true;
-        public bool autoKill = true;
         public List<Vector3> wps = new List<Vector3>();
         public Tween tween;
 
         void Awake()
         {
-            tween = transform.DOPath(wps.ToArray(), duration, pathType, PathMode.Full3D).SetDelay(delay).SetEase(easeType).SetAutoKill(autoKill);
+            tween = transform.DOPath(wps.ToArray(), duration, PathType.CatmullRom, PathMode.Full3D);
             tween.playing = autoPlay;
         }
     }

@@ -10,7 +10,6 @@ namespace RootMotion.FinalIK
     public class IKSolver
     {
         public Vector3 IKPosition;
-        public float IKPositionWeight = 1f;
     }
 
     [System.Serializable]
@@ -18,7 +17,6 @@ namespace RootMotion.FinalIK
     {
         /// <summary>The aimed transform; the AimIK's own transform when the scene leaves it empty.</summary>
         public Transform transform;
-        public Transform target;
     }
 
     public class AimIK : MonoBehaviour
@@ -34,14 +32,10 @@ namespace RootMotion.FinalIK
     public class HitReaction : MonoBehaviour
     {
         public Collider lastCollider;
-        public Vector3 lastForce;
-        public Vector3 lastPoint;
 
         public void Hit(Collider collider, Vector3 force, Vector3 point)
         {
             lastCollider = collider;
-            lastForce = force;
-            lastPoint = point;
             Debug.Log("[HitReaction] " + (collider == null ? "?" : collider.name) + " hit, force " + Fmt(force) + " at " + Fmt(point));
         }
 
@@ -56,7 +50,7 @@ namespace RootMotion.FinalIK
     public class InteractionSystem : MonoBehaviour
     {
         /// <summary>The object each effector is interacting with.</summary>
-        public readonly Dictionary<FullBodyBipedEffector, InteractionObject> current = new Dictionary<FullBodyBipedEffector, InteractionObject>();
+        readonly Dictionary<FullBodyBipedEffector, InteractionObject> current = new Dictionary<FullBodyBipedEffector, InteractionObject>();
 
         public bool StartInteraction(FullBodyBipedEffector effectorType, InteractionObject interactionObject, bool interrupt)
         {

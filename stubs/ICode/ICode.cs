@@ -25,7 +25,6 @@ namespace ICode
     {
         readonly List<Action<object>> calls = new List<Action<object>>();
         public void AddListener(Action<object> call) { calls.Add(call); }
-        public void RemoveListener(Action<object> call) { calls.Remove(call); }
         public void Invoke(object value) { foreach (Action<object> c in calls.ToArray()) c(value); }
     }
 
@@ -67,7 +66,6 @@ namespace ICode
     public abstract class StateAction
     {
         public ICodeBehaviour owner { get; internal set; }
-        public StateMachine Root { get { return owner ? owner.stateMachine : null; } }
         public bool IsFinished { get; private set; }
 
         internal void Enter(ICodeBehaviour behaviour)
@@ -79,23 +77,14 @@ namespace ICode
 
         public virtual void OnEnter() { }
         public virtual void OnUpdate() { }
-        public virtual void OnExit() { }
         public void Finish() { IsFinished = true; }
-    }
-
-    public class State
-    {
-        public readonly string Name;
-        public readonly List<StateAction> Actions;
-        public State(string name, StateAction[] actions) { Name = name; Actions = new List<StateAction>(actions); }
     }
 
     public class StateMachine
     {
         readonly Dictionary<string, FsmVariable> variables = new Dictionary<string, FsmVariable>();
-        readonly Dictionary<string, State> states = new Dictionary<string, State>();
-        State pending;
-        public State Current { get; private set; }
+        readonly Dictionary<string, StateAction[]> states = new Dictionary<string, StateAction[]>();
+        StateAction[] current, pending;
 
         public FsmVariable GetVariable(string name)
         {
@@ -118,12 +107,10 @@ namespace ICode
         }
 
         /// <summary>Adds a state; the first state added is the start state.</summary>
-        public State AddState(string name, params StateAction[] actions)
+        public void AddState(string name, params StateAction[] actions)
         {
-            State s = new State(name, actions);
-            states[name] = s;
-            if (Current == null && pending == null) pending = s;
-            return s;
+            states[name] = actions;
+            if (current == null && pending == null) pending = actions;
         }
 
         /// <summary>The state is entered on the owner's next Update.</summary>
@@ -133,18 +120,17 @@ namespace ICode
         {
             if (pending != null)
             {
-                if (Current != null) foreach (StateAction a in Current.Actions) a.OnExit();
-                Current = pending;
+                current = pending;
                 pending = null;
-                foreach (StateAction a in Current.Actions)
+                foreach (StateAction a in current)
                 {
                     Bind(a);
                     a.Enter(owner);
                 }
                 return;
             }
-            if (Current == null) return;
-            foreach (StateAction a in Current.Actions)
+            if (current == null) return;
+            foreach (StateAction a in current)
                 if (!a.IsFinished) a.OnUpdate();
         }
 

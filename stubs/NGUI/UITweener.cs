@@ -4,15 +4,14 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
+    public enum Style { Once }
 
     public Style style = Style.Once;
     public float duration = 1f;
-    public float delay;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     float mElapsed;
 
-    /// <summary>Puts the tween back at its start (the delay runs again) and shows the "from" value.</summary>
+    /// <summary>Puts the tween back at its start and shows the "from" value.</summary>
     public void ResetToBeginning()
     {
         mElapsed = 0f;
@@ -27,11 +26,8 @@ public abstract class UITweener : MonoBehaviour
     void Update()
     {
         mElapsed += Time.deltaTime;
-        if (mElapsed < delay) return;
-        float f = duration > 0f ? (mElapsed - delay) / duration : 1f;
-        if (style == Style.Loop) f -= (int)f;
-        else if (style == Style.PingPong) { f %= 2f; if (f > 1f) f = 2f - f; }
-        if (style != Style.Once || f < 1f)
+        float f = duration > 0f ? mElapsed / duration : 1f;
+        if (f < 1f)
         {
             Sample(f);
             return;

@@ -4,18 +4,10 @@ using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
-    float mAlpha = 1f;
-    public virtual float alpha { get { return mAlpha; } set { mAlpha = value; } }
+    public float alpha { get; set; } = 1f;
 }
 
-public class UIWidget : UIRect
-{
-    Color mColor = new Color(1f, 1f, 1f, 1f);
-    public int width = 100;
-    public int height = 100;
-    public Color color { get { return mColor; } set { mColor = value; } }
-    public override float alpha { get { return mColor.a; } set { mColor.a = value; } }
-}
+public class UIWidget : UIRect { }
 
 public class UILabel : UIWidget
 {
@@ -29,10 +21,7 @@ public abstract class UIBasicSprite : UIWidget
     public float fillAmount { get { return mFill; } set { mFill = Mathf.Clamp01(value); } }
 }
 
-public class UISprite : UIBasicSprite
-{
-    public string spriteName = "";
-}
+public class UISprite : UIBasicSprite { }
 
 public class UI2DSprite : UIBasicSprite
 {
@@ -42,30 +31,17 @@ public class UI2DSprite : UIBasicSprite
 public class UIProgressBar : UIWidget
 {
     float mValue = 1f;
-    public List<EventDelegate> onChange = new List<EventDelegate>();
-
-    public float value
-    {
-        get { return mValue; }
-        set
-        {
-            float v = Mathf.Clamp01(value);
-            if (v == mValue) return;
-            mValue = v;
-            EventDelegate.Execute(onChange);
-        }
-    }
+    public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
 }
 
 public class UISlider : UIProgressBar { }
 
 public class UIButton : MonoBehaviour
 {
-    bool mEnabled = true;
-    public virtual bool isEnabled { get { return mEnabled; } set { mEnabled = value; } }
+    public bool isEnabled { get; set; } = true;
 }
 
-/// <summary>An NGUI callback as the scene wires it (onFinished, onChange): here a plain C# callback.</summary>
+/// <summary>An NGUI callback as the scene wires it (onFinished): here a plain C# callback.</summary>
 public class EventDelegate
 {
     public delegate void Callback();

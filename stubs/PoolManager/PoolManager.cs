@@ -28,22 +28,19 @@ namespace PathologicalGames
             }
         }
 
-        public bool ContainsKey(string poolName) { return pools.ContainsKey(poolName); }
-        public int Count { get { return pools.Count; } }
-        internal void Add(SpawnPool pool) { pools[pool.poolName] = pool; }
+        internal void Add(SpawnPool pool) { pools[pool.name] = pool; }
         internal void Clear() { pools.Clear(); }
 
         internal void Remove(SpawnPool pool)
         {
             SpawnPool p;
-            if (pools.TryGetValue(pool.poolName, out p) && ReferenceEquals(p, pool)) pools.Remove(pool.poolName);
+            if (pools.TryGetValue(pool.name, out p) && ReferenceEquals(p, pool)) pools.Remove(pool.name);
         }
     }
 
+    /// <summary>A pool named after its GameObject.</summary>
     public class SpawnPool : MonoBehaviour
     {
-        /// <summary>Name in PoolManager.Pools; the GameObject's name when left empty.</summary>
-        public string poolName = "";
         /// <summary>The prefabs this pool spawns, found by name (scene data: the host fills it before activating the pool).</summary>
         public List<Transform> prefabs = new List<Transform>();
         readonly List<Transform> spawned = new List<Transform>();
@@ -51,7 +48,6 @@ namespace PathologicalGames
 
         void Awake()
         {
-            if (string.IsNullOrEmpty(poolName)) poolName = gameObject.name;
             PoolManager.Pools.Add(this);
         }
 
@@ -60,30 +56,15 @@ namespace PathologicalGames
             PoolManager.Pools.Remove(this);
         }
 
+        /// <summary>Reuses a despawned instance of the prefab, or makes a new one named prefab name + number (Text_A001).</summary>
         public Transform Spawn(string prefabName)
-        {
-            return Spawn(prefabName, transform);
-        }
-
-        public Transform Spawn(string prefabName, Transform parent)
         {
             var prefab = prefabs.Find(p => p != null && p.name == prefabName);
             if (prefab == null)
             {
-                Debug.LogError("SpawnPool " + poolName + ": no prefab named " + prefabName);
+                Debug.LogError("SpawnPool " + name + ": no prefab named " + prefabName);
                 return null;
             }
-            return Spawn(prefab, parent);
-        }
-
-        public Transform Spawn(Transform prefab)
-        {
-            return Spawn(prefab, transform);
-        }
-
-        /// <summary>Reuses a despawned instance of the prefab, or makes a new one named prefab name + number (Text_A001).</summary>
-        public Transform Spawn(Transform prefab, Transform parent)
-        {
             Transform inst = null;
             int count = 0;
             foreach (var kv in new List<KeyValuePair<Transform, Transform>>(prefabOf))
@@ -100,14 +81,9 @@ namespace PathologicalGames
                 prefabOf[inst] = prefab;
             }
             spawned.Add(inst);
-            inst.parent = parent;
+            inst.parent = transform;
             inst.gameObject.SetActive(true);
             return inst;
-        }
-
-        public void Despawn(Transform instance)
-        {
-            Despawn(instance, transform);
         }
 
         /// <summary>Deactivates a spawned instance and moves it under parent, ready for reuse.</summary>
@@ -115,7 +91,7 @@ namespace PathologicalGames
         {
             if (!spawned.Remove(instance))
             {
-                Debug.LogWarning("SpawnPool " + poolName + ": " + (instance == null ? "null" : instance.name) + " was not spawned by this pool");
+                Debug.LogWarning("SpawnPool " + name + ": " + (instance == null ? "null" : instance.name) + " was not spawned by this pool");
                 return;
             }
             instance.gameObject.SetActive(false);
@@ -127,13 +103,8 @@ namespace PathologicalGames
             foreach (var inst in spawned.ToArray())
             {
                 if (inst == null) spawned.Remove(inst);
-                else Despawn(inst);
+                else Despawn(inst, transform);
             }
-        }
-
-        public bool IsSpawned(Transform instance)
-        {
-            return spawned.Contains(instance);
         }
     }
 }

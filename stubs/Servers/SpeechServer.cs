@@ -33,19 +33,12 @@ public sealed class SpeechServer : LocalServer
         int.TryParse(type.Substring(type.IndexOf("rate=", StringComparison.Ordinal) + 5), out rate);
         string words = null;
         Dictionary<string, object> json = new Dictionary<string, object> { { "err_no", 3300 }, { "err_msg", "speech param error" }, { "sn", "1" } };
-        if (audio.Length < 2 || rate <= 0 || !type.StartsWith("audio/pcm"))
+        if (audio.Length >= 2 && rate > 0 && type.StartsWith("audio/pcm"))
         {
-        }
-        else if (!EngineHost.TryHear(out words))
-        {
-            json["err_no"] = 3301;
-            json["err_msg"] = "speech quality error.";
-        }
-        else
-        {
-            json["err_no"] = 0;
-            json["err_msg"] = "success.";
-            json["result"] = new[] { words };
+            bool heard = EngineHost.TryHear(out words);
+            json["err_no"] = heard ? 0 : 3301;
+            json["err_msg"] = heard ? "success." : "speech quality error.";
+            if (heard) json["result"] = new[] { words };
         }
         Console.WriteLine("[Baidu STT] " + (audio.Length / 2.0 / Math.Max(rate, 1)).ToString("0.00", CultureInfo.InvariantCulture) +
             " s of audio: " + (words == null ? "error " + json["err_no"] : "\"" + words + "\""));

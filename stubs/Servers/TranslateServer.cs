@@ -9,7 +9,7 @@ using System.Web;
 using LitJson;
 
 /// <summary>
-/// GET or form POST with q, from, to, appid, salt, sign; answers {"from","to","trans_result":[{"src","dst"}]} per line of q,
+/// A form POST with q, from, to, appid, salt, sign; answers {"from","to","trans_result":[{"src","dst"}]} per line of q,
 /// or {"error_code":"54000","error_msg":…} when a parameter is missing. Prints "[Translate] from→to: q".
 /// Port: the setting TRANSLATE_PORT (LocalServer).
 /// </summary>
@@ -27,9 +27,7 @@ public sealed class TranslateServer : LocalServer
 
     protected override void Answer(HttpListenerContext context)
     {
-        string query = context.Request.Url.Query.TrimStart('?');
-        if (context.Request.HttpMethod == "POST")
-            query = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+        string query = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
         Send(context, Translation(HttpUtility.ParseQueryString(query, Encoding.UTF8)));
     }
 

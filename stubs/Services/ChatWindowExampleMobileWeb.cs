@@ -12,11 +12,8 @@ public class ChatWindowExampleMobileWeb : MonoBehaviour
     };
     static readonly string[] questionWords = { "what", "why", "how", "who", "where", "when", "which", "can", "do", "does", "is", "are" };
 
-    public bool IsInited { get; private set; }
-
     public void InitBot()
     {
-        IsInited = true;
         Debug.Log("[Chat] bot ready");
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Stan's Google Mobile Ad plugin: interstitials load on the next frame, are shown and printed; banners are recorded.
+// Stand-in for Stan's Google Mobile Ad plugin: interstitials load on the next frame, are shown and printed; so are banners.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,19 +17,15 @@ public static class GoogleMobileAd
     class Banner : GoogleMobileAdBanner
     {
         public int id { get; set; }
-        public TextAnchor anchor;
-        public GADBannerSize size;
     }
 
     public static event Action OnInterstitialLoaded, OnInterstitialOpened;
-    /// <summary>Raised when the player asks for an in-app purchase inside an ad (host: HostInAppRequest).</summary>
+    /// <summary>Raised when the player asks for an in-app purchase inside an ad: never, as no ad is seen.</summary>
     public static event Action<string> OnAdInAppRequest;
 
     public static bool IsInited { get; private set; }
     public static bool InterstitialReady { get; private set; }
-    public static int InterstitialsShown { get; private set; }
-    public static GADInAppResolution? LastInAppResolution { get; private set; }
-    public static readonly Dictionary<int, GoogleMobileAdBanner> Banners = new Dictionary<int, GoogleMobileAdBanner>();
+    static readonly HashSet<int> banners = new HashSet<int>();
     static bool loading, showWhenLoaded;
     static int nextBannerId;
 
@@ -38,9 +34,8 @@ public static class GoogleMobileAd
         EngineHost.OnReset += () =>
         {
             IsInited = InterstitialReady = loading = showWhenLoaded = false;
-            InterstitialsShown = nextBannerId = 0;
-            LastInAppResolution = null;
-            Banners.Clear();
+            nextBannerId = 0;
+            banners.Clear();
             OnInterstitialLoaded = OnInterstitialOpened = null;
             OnAdInAppRequest = null;
         };
@@ -65,7 +60,6 @@ public static class GoogleMobileAd
     {
         if (!InterstitialReady) return;
         InterstitialReady = false;
-        InterstitialsShown++;
         Debug.Log("[Ad] interstitial");
         OnInterstitialOpened?.Invoke();
     }
@@ -85,22 +79,19 @@ public static class GoogleMobileAd
 
     public static GoogleMobileAdBanner CreateAdBanner(TextAnchor anchor, GADBannerSize size)
     {
-        Banner b = new Banner { id = ++nextBannerId, anchor = anchor, size = size };
-        Banners[b.id] = b;
+        Banner b = new Banner { id = ++nextBannerId };
+        banners.Add(b.id);
         Debug.Log("[Ad] banner " + b.id + " " + anchor + " " + size);
         return b;
     }
 
     public static void DestroyBanner(int id)
     {
-        if (Banners.Remove(id)) Debug.Log("[Ad] banner " + id + " removed");
+        if (banners.Remove(id)) Debug.Log("[Ad] banner " + id + " removed");
     }
-
-    public static void HostInAppRequest(string productId) { OnAdInAppRequest?.Invoke(productId); }
 
     public static void RecordInAppResolution(GADInAppResolution resolution)
     {
-        LastInAppResolution = resolution;
         Debug.Log("[Ad] in-app " + resolution);
     }
 }

@@ -6,16 +6,14 @@ public enum GPConnectionState { STATE_DISCONNECTED = 0, STATE_CONNECTED = 1 }
 
 public class GooglePlayConnection : SA.Common.Pattern.Singleton<GooglePlayConnection>
 {
-    static GPConnectionState state;
+    static GooglePlayConnection() { EngineHost.OnReset += () => State = GPConnectionState.STATE_DISCONNECTED; }
 
-    static GooglePlayConnection() { EngineHost.OnReset += () => state = GPConnectionState.STATE_DISCONNECTED; }
-
-    public static GPConnectionState State { get { return state; } }
+    public static GPConnectionState State { get; private set; }
 
     /// <summary>The player signs in to Play games (host input).</summary>
-    public static void HostSignIn() { state = GPConnectionState.STATE_CONNECTED; Debug.Log("[PlayGames] signed in"); }
+    public static void HostSignIn() { State = GPConnectionState.STATE_CONNECTED; Debug.Log("[PlayGames] signed in"); }
 
-    public static void HostSignOut() { state = GPConnectionState.STATE_DISCONNECTED; Debug.Log("[PlayGames] signed out"); }
+    public static void HostSignOut() { State = GPConnectionState.STATE_DISCONNECTED; Debug.Log("[PlayGames] signed out"); }
 }
 
 public class GPAchievement

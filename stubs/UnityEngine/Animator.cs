@@ -1,6 +1,5 @@
 // Stand-in for Unity's Animator: parameters and a current state per layer; the animation graph is scene data, so the host or a test sets the state.
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -21,30 +20,17 @@ namespace UnityEngine
         bool stopped;
         public float speed = 1f;
 
-        // Unity keeps one hash per name; here a CRC-32 of the UTF-8 name.
-        public static int StringToHash(string name)
-        {
-            uint c = 0xFFFFFFFF;
-            foreach (byte b in Encoding.UTF8.GetBytes(name))
-            {
-                c ^= b;
-                for (int k = 0; k < 8; k++) c = (c >> 1) ^ (0xEDB88320 & (uint)-(int)(c & 1));
-            }
-            return (int)~c;
-        }
+        public static int StringToHash(string name) => name.GetHashCode();
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => triggers.Add(id);
-        public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
-        public void ResetTrigger(int id) => triggers.Remove(id);
+        public void ResetTrigger(string name) => triggers.Remove(StringToHash(name));
         public bool GetTrigger(string name) => triggers.Contains(StringToHash(name));
 
         public void SetInteger(string name, int value) => values[StringToHash(name)] = value;
         public void SetBool(string name, bool value) => values[StringToHash(name)] = value;
-        public void SetFloat(string name, float value) => values[StringToHash(name)] = value;
         public int GetInteger(string name) => Get(name, 0);
         public bool GetBool(string name) => Get(name, false);
-        public float GetFloat(string name) => Get(name, 0f);
         T Get<T>(string name, T none) => values.TryGetValue(StringToHash(name), out var v) && v is T t ? t : none;
 
         // Host/test hook: the state the scene's graph would be in on a layer (normalizedTime counts from 0 over length seconds).
@@ -55,14 +41,6 @@ namespace UnityEngine
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => states.TryGetValue(layerIndex, out var s) ? s : default;
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
-        {
-            int l = layer < 0 ? 0 : layer;
-            var s = GetCurrentAnimatorStateInfo(l);
-            SetState(stateName, s.name == stateName ? s.tag : null, l, s.length > 0 ? s.length : 1f);
-            var n = states[l]; n.normalizedTime = normalizedTime; states[l] = n;
-        }
 
         public void Stop() => stopped = true;
 

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+    public enum FFTWindow { Hanning }
 
     public sealed class AudioClip : Object
     {
@@ -162,7 +162,7 @@ namespace UnityEngine
             for (int i = 0; i < samples.Length; i++) samples[i] = _clip.Sample(at + i, channel, loop) * volume;
         }
 
-        // Magnitude spectrum (samples.Length bins, a power of two) of a windowed FFT over 2 × samples.Length samples at the play position.
+        // Magnitude spectrum (samples.Length bins, a power of two) of a Hanning-windowed FFT over 2 × samples.Length samples at the play position.
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
         {
             int bins = samples.Length, n = bins * 2;
@@ -170,23 +170,9 @@ namespace UnityEngine
             var sig = new float[n];
             GetOutputData(sig, channel);
             var re = new double[n]; var im = new double[n];
-            for (int i = 0; i < n; i++) re[i] = sig[i] * Window(window, i, n);
+            for (int i = 0; i < n; i++) re[i] = sig[i] * (0.5 - 0.5 * Math.Cos(2 * Math.PI * i / (n - 1)));
             Fft(re, im);
             for (int k = 0; k < bins; k++) samples[k] = (float)(Math.Sqrt(re[k] * re[k] + im[k] * im[k]) * 2.0 / n);
-        }
-
-        static double Window(FFTWindow w, int i, int n)
-        {
-            double x = 2 * Math.PI * i / (n - 1);
-            switch (w)
-            {
-                case FFTWindow.Triangle: return 1 - Math.Abs((i - (n - 1) / 2.0) / ((n - 1) / 2.0));
-                case FFTWindow.Hamming: return 0.54 - 0.46 * Math.Cos(x);
-                case FFTWindow.Hanning: return 0.5 - 0.5 * Math.Cos(x);
-                case FFTWindow.Blackman: return 0.42 - 0.5 * Math.Cos(x) + 0.08 * Math.Cos(2 * x);
-                case FFTWindow.BlackmanHarris: return 0.35875 - 0.48829 * Math.Cos(x) + 0.14128 * Math.Cos(2 * x) - 0.01168 * Math.Cos(3 * x);
-                default: return 1;
-            }
         }
 
         // In-place iterative radix-2 FFT.

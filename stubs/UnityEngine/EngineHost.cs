@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -45,7 +44,7 @@ namespace UnityEngine
             frameCount = 0; fixedAcc = 0;
             Time.Reset();
             Input.Reset();
-            Random.InitState(0);
+            Random.rng = new System.Random(0);
             SceneManager.Reset();
             PlayerPrefs.Load();
             OnReset?.Invoke();
@@ -73,7 +72,7 @@ namespace UnityEngine
                 }
 
             fixedAcc += Time.deltaTime;
-            while (Time.fixedDeltaTime > 0 && fixedAcc >= Time.fixedDeltaTime - 1e-6)
+            while (fixedAcc >= Time.fixedDeltaTime - 1e-6)
             {
                 fixedAcc -= Time.fixedDeltaTime;
                 Time.inFixed = true;
@@ -317,7 +316,7 @@ namespace UnityEngine
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             var src = original as GameObject ?? (original as Component)?.gameObject;
             if (src == null) { var o = original.CloneObject(); o.name = original.name + "(Clone)"; return o; }
-            var map = new Dictionary<Object, Object>(ReferenceComparer.Instance);
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var g = CloneTree(src, map);
             foreach (var kv in map)
                 if (kv.Key is Component c && !(c is Transform))
@@ -338,13 +337,6 @@ namespace UnityEngine
             return map[original];
         }
 
-        sealed class ReferenceComparer : IEqualityComparer<Object>
-        {
-            public static readonly ReferenceComparer Instance = new ReferenceComparer();
-            public bool Equals(Object a, Object b) => ReferenceEquals(a, b);
-            public int GetHashCode(Object o) => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o);
-        }
-
         // ---- scenes
         static void LoadPendingScene()
         {
@@ -359,10 +351,10 @@ namespace UnityEngine
         }
 
         // ---- host input and assets
-        public static void PressKey(KeyCode key) { Input.Queue(0, key, default); Input.Queue(1, key, default); }
-        public static void MouseDown(float x, float y) => Input.Queue(2, KeyCode.None, new Vector3(x, y, 0));
-        public static void MouseMove(float x, float y) => Input.Queue(3, KeyCode.None, new Vector3(x, y, 0));
-        public static void MouseUp(float x, float y) => Input.Queue(4, KeyCode.None, new Vector3(x, y, 0));
+        public static void PressKey(KeyCode key) => Input.Queue(0, key, default);
+        public static void MouseDown(float x, float y) => Input.Queue(1, KeyCode.None, new Vector3(x, y, 0));
+        public static void MouseMove(float x, float y) => Input.Queue(2, KeyCode.None, new Vector3(x, y, 0));
+        public static void MouseUp(float x, float y) => Input.Queue(3, KeyCode.None, new Vector3(x, y, 0));
         public static void Tap(float x, float y) { MouseDown(x, y); MouseUp(x, y); }
         public static void Say(string words) { lock (heard) heard.Enqueue(words); }
         internal static bool TryHear(out string words) { lock (heard) return heard.TryDequeue(out words); }
@@ -381,11 +373,6 @@ namespace UnityEngine
             g.transform.SetParent(null, false);
             g.asset = true;
         }
-        // Sends OnApplicationPause(paused) to the scene, as when the app goes to / returns from the background.
-        public static void Pause(bool paused)
-        {
-            foreach (var c in Live()) if (Alive(c)) { var m = Msg.Find(c.GetType(), "OnApplicationPause", 1); if (m != null) Msg.Call(c, m, new object[] { paused }); }
-        }
 
         public static void SetMicrophoneInput(float[] samples, int frequency) => Microphone.SetInput(samples, frequency);
         public static void SetMicrophoneWav(string file) => Microphone.SetInputWav(file);
@@ -403,87 +390,74 @@ namespace UnityEngine
 
     public static class Time
     {
-        static double t, ut;
-        static float dt, udt;
+        static double t;
+        static float dt;
         internal static bool inFixed;
+        internal const float fixedDeltaTime = 0.02f;
         public static float deltaTime => inFixed ? fixedDeltaTime : dt;
-        public static float unscaledDeltaTime => udt;
         public static float time => (float)t;
         public static double timeAsDouble => t;
-        public static float unscaledTime => (float)ut;
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount => EngineHost.frameCount;
         internal static void Advance(float d)
         {
-            udt = d; dt = d * timeScale;
-            t += dt; ut += d;
+            dt = d * timeScale;
+            t += dt;
         }
         internal static void Reset()
         {
-            t = ut = 0; dt = udt = 0; timeScale = 1f; fixedDeltaTime = 0.02f; inFixed = false;
+            t = 0; dt = 0; timeScale = 1f; inFixed = false;
         }
     }
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
-        static readonly bool[] mDown = new bool[3], mUp = new bool[3], mHeld = new bool[3];
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        static bool mDown, mUp, mHeld;
         static Vector3 mouse;
         static readonly List<(int kind, KeyCode key, Vector3 pos)> queue = new List<(int, KeyCode, Vector3)>();
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButtonDown(int button) => button >= 0 && button < 3 && mDown[button];
-        public static bool GetMouseButton(int button) => button >= 0 && button < 3 && mHeld[button];
-        public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && mUp[button];
+        public static bool GetMouseButtonDown(int button) => button == 0 && mDown;
+        public static bool GetMouseButton(int button) => button == 0 && mHeld;
+        public static bool GetMouseButtonUp(int button) => button == 0 && mUp;
         public static Vector3 mousePosition => mouse;
-        public static int touchCount => 0;
 
         internal static void Queue(int kind, KeyCode key, Vector3 pos) => queue.Add((kind, key, pos));
-        // Applies queued host input, at most one event per key and one mouse event per frame.
+        // Applies queued host input, at most one press per key and one mouse event per frame.
         internal static void NextFrame()
         {
-            down.Clear(); up.Clear(); mDown[0] = mUp[0] = false;
-            var keys = new HashSet<KeyCode>();
+            down.Clear(); mDown = mUp = false;
             bool mouseUsed = false;
             int i = 0;
             for (; i < queue.Count; i++)
             {
                 var (kind, key, pos) = queue[i];
-                if (kind < 2)
+                if (kind == 0)
                 {
-                    if (!keys.Add(key)) break;
-                    if (kind == 0) { down.Add(key); held.Add(key); } else { up.Add(key); held.Remove(key); }
+                    if (!down.Add(key)) break;
                 }
                 else
                 {
                     if (mouseUsed) break;
                     mouseUsed = true;
                     mouse = pos;
-                    if (kind == 2) mDown[0] = mHeld[0] = true;
-                    if (kind == 4) { mUp[0] = true; mHeld[0] = false; }
+                    if (kind == 1) mDown = mHeld = true;
+                    if (kind == 3) { mUp = true; mHeld = false; }
                 }
             }
             queue.RemoveRange(0, i);
         }
         internal static void Reset()
         {
-            down.Clear(); up.Clear(); held.Clear(); queue.Clear(); mouse = Vector3.zero;
-            for (int i = 0; i < 3; i++) mDown[i] = mUp[i] = mHeld[i] = false;
+            down.Clear(); queue.Clear(); mouse = Vector3.zero; mDown = mUp = mHeld = false;
         }
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message == null ? "Null" : message.ToString());
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Log(message);
-        public static void LogWarning(object message, Object context) => Log(message);
         public static void LogError(object message) => Log(message);
-        public static void LogError(object message, Object context) => Log(message);
-        public static void LogException(Exception exception) => EngineHost.Report(exception);
     }
 
     public static class Application

@@ -14,13 +14,8 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Transform transform => tr;
-        public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
+        public GameObject(string name) : this(name, false) { }
         internal GameObject(string name, bool isAsset)
         {
             this.name = name;
@@ -43,7 +38,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)
         {
@@ -58,8 +52,7 @@ namespace UnityEngine
         {
             if (componentType == typeof(Transform)) return tr;
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1 })
-                    if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
+                if (!rc.type.IsAbstract && GetComponent(rc.type) == null) AddComponent(rc.type);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.go = this;
             comps.Add(c);
@@ -105,7 +98,6 @@ namespace UnityEngine
             }
             return EngineHost.objects.ToArray().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => EngineHost.objects.ToArray().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineHost.objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 
@@ -115,14 +107,12 @@ namespace UnityEngine
             if (!Msg.SendAll(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool any = false;
             foreach (var g in Tree(this).ToArray()) if (g.activeInHierarchy) any |= Msg.SendAll(g, methodName, parameter);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError($"BroadcastMessage {methodName} has no receiver!");
         }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
 
         internal static IEnumerable<GameObject> Tree(GameObject g)
         {

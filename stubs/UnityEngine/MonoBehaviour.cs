@@ -14,13 +14,10 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal double waitUntil = double.MinValue;
@@ -31,28 +28,24 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public class MonoBehaviour : Behaviour
     {
         public static void print(object message) => Debug.Log(message);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => StartCo(routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(IEnumerator routine) => StartCo(routine);
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = Msg.Find(GetType(), methodName, value == null ? 0 : 1) ?? Msg.Find(GetType(), methodName, 1);
+            var m = Msg.Find(GetType(), methodName, 0);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
                 Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
                 return null;
             }
-            var e = (IEnumerator)Msg.Call(this, m, m.GetParameters().Length == 0 ? null : new[] { value });
-            return e == null ? null : StartCo(e, methodName);
+            return StartCo((IEnumerator)Msg.Call(this, m, null));
         }
-        Coroutine StartCo(IEnumerator routine, string method)
+        Coroutine StartCo(IEnumerator routine)
         {
             if (routine == null) return null;
             if (go == null || !go.activeInHierarchy)
@@ -60,15 +53,12 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = this, root = routine, method = method, frame = EngineHost.frameCount };
+            var co = new Coroutine { owner = this, frame = EngineHost.frameCount };
             co.stack.Push(routine);
             EngineHost.coroutines.Add(co);
             EngineHost.Advance(co);
             return co;
         }
-        public void StopCoroutine(IEnumerator routine) => Stop(c => ReferenceEquals(c.root, routine));
-        public void StopCoroutine(Coroutine routine) => Stop(c => ReferenceEquals(c, routine));
-        public void StopCoroutine(string methodName) => Stop(c => c.method == methodName);
         public void StopAllCoroutines() => Stop(c => true);
         internal void Stop(Predicate<Coroutine> which)
         {
@@ -85,7 +75,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this));
         public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.name == methodName);
-        public bool IsInvoking() => EngineHost.invokes.Exists(i => ReferenceEquals(i.target, this));
         public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => ReferenceEquals(i.target, this) && i.name == methodName);
     }
 

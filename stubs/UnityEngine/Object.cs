@@ -18,7 +18,6 @@ namespace UnityEngine
             get => this is Component c ? (c.go != null ? c.go.name : "") : _name;
             set { if (this is Component c) { if (c.go != null) c.go.name = value; } else _name = value ?? ""; }
         }
-        public int GetInstanceID() => id;
         public override string ToString() => $"{name} ({GetType().FullName})";
         public override int GetHashCode() => id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
@@ -32,7 +31,7 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y) => !(x == y);
         public static implicit operator bool(Object exists) => !IsNull(exists);
 
-        internal virtual Object CloneObject()
+        internal Object CloneObject()
         {
             var o = (Object)MemberwiseClone();
             o.id = ++nextId;
@@ -50,17 +49,11 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null, null, null, true);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineHost.Clone(original, null, null, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)EngineHost.Clone(original, null, null, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)EngineHost.Clone(original, position, rotation, null, true);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)EngineHost.Clone(original, position, rotation, parent, true);
-        public static Object Instantiate(Object original) => EngineHost.Clone(original, null, null, null, true);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Clone(original, position, rotation, null, true);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => Found(type).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Found(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => Found(type).ToArray();
         static IEnumerable<Object> Found(Type type)
         {
             foreach (var g in EngineHost.objects.ToArray())
@@ -81,18 +74,13 @@ namespace UnityEngine
 
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
-        public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string tag) => go.tag == tag;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, parameter, options);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => go.BroadcastMessage(methodName, null, options);
     }
 
     public class Behaviour : Component
@@ -129,8 +117,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text
         {
@@ -140,7 +126,6 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-        public byte[] bytes => (byte[])data.Clone();
         public override string ToString() => text;
     }
 }

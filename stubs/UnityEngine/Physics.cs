@@ -45,11 +45,10 @@ namespace UnityEngine
 
     public struct Ray
     {
-        Vector3 _direction;
-        public Vector3 origin { get; set; }
-        public Vector3 direction { get => _direction; set => _direction = value.normalized; }
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; _direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + _direction * distance;
+        public Vector3 origin { get; }
+        public Vector3 direction { get; }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct RaycastHit
@@ -57,13 +56,12 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider ? collider.transform : null;
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+        public static Vector3 gravity { get; } = new Vector3(0, -9.81f, 0);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
@@ -72,7 +70,7 @@ namespace UnityEngine
             bool hit = false;
             foreach (var c in Object.FindObjectsOfType<Collider>())
             {
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 if (c.Intersect(ray, out float d) && d <= best)
                 {
                     best = d; hit = true;
@@ -86,22 +84,11 @@ namespace UnityEngine
     public struct LayerMask
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "AniPlayer" };
-        public int value { get; set; }
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         internal virtual bool Intersect(Ray ray, out float distance) { distance = 0; return false; }
     }
 
@@ -140,14 +127,10 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1f;
         public bool useGravity = true, isKinematic;
         Vector3 force;
 
-        // A force (newtons) acting over the next physics step, as Unity's default ForceMode.Force.
-        public void AddForce(Vector3 force) { if (!isKinematic) this.force += force; }
-
-        // Unity's falloff: full force at the centre, none beyond the radius; upwardsModifier lowers the centre for the direction.
+        // A force acting over the next physics step (ForceMode.Force, mass 1). Unity's falloff: full force at the centre, none beyond the radius; upwardsModifier lowers the centre for the direction.
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f)
         {
             var p = transform.position;
@@ -155,14 +138,14 @@ namespace UnityEngine
             if (explosionRadius > 0 && dist > explosionRadius) return;
             var dir = (p - (explosionPosition - Vector3.up * upwardsModifier)).normalized;
             float f = explosionRadius > 0 ? explosionForce * (1f - dist / explosionRadius) : explosionForce;
-            AddForce(dir * f);
+            if (!isKinematic) force += dir * f;
         }
 
         void FixedUpdate()
         {
             float dt = Time.deltaTime;
             if (isKinematic) { force = Vector3.zero; return; }
-            velocity += (force / mass + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
+            velocity += (force + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
             force = Vector3.zero;
             transform.position += velocity * dt;
         }

@@ -23,7 +23,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { P[key] = value; Save(); }
         public static void SetString(string key, string value) { P[key] = value ?? ""; Save(); }
         public static void DeleteKey(string key) { P.Remove(key); Save(); }
-        public static void DeleteAll() { P.Clear(); Save(); }
 
         // Every entry as text, ordered by key (the example host's "prefs" command lists them).
         public static IEnumerable<KeyValuePair<string, string>> All()
@@ -34,7 +33,7 @@ namespace UnityEngine
         static string Text(object v) => v is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(v, CultureInfo.InvariantCulture);
 
         // One entry per line: type letter (i, f, s), tab, escaped key, tab, escaped value.
-        public static void Save()
+        static void Save()
         {
             string file = File;
             if (string.IsNullOrEmpty(file)) return;

@@ -5,14 +5,11 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        public Color color = Color.white;
         public Material(string name) { this.name = name; }
-        public Material(Material source) { name = source.name; color = source.color; }
     }
 
     public class Sprite : Object
     {
-        public Sprite() { }
         public Sprite(string name) { this.name = name; }
     }
 
@@ -30,41 +27,10 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material[] shared = new Material[0];
-        bool instanced;
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
-
-        public Material sharedMaterial
-        {
-            get => shared.Length > 0 ? shared[0] : null;
-            set => sharedMaterials = new[] { value };
-        }
-        public Material[] sharedMaterials
-        {
-            get => (Material[])shared.Clone();
-            set { shared = (Material[])(value ?? new Material[0]).Clone(); instanced = false; }
-        }
-        // As in Unity, reading material(s) gives this renderer its own copies of the shared materials.
-        public Material material
-        {
-            get { var m = materials; return m.Length > 0 ? m[0] : null; }
-            set => sharedMaterial = value;
-        }
-        public Material[] materials
-        {
-            get
-            {
-                if (!instanced)
-                {
-                    for (int i = 0; i < shared.Length; i++)
-                        if (shared[i]) shared[i] = new Material(shared[i]) { name = shared[i].name + " (Instance)" };
-                    instanced = true;
-                }
-                return (Material[])shared.Clone();
-            }
-            set => sharedMaterials = value;
-        }
+        public Material sharedMaterial { get; set; }
+        public Material material { set => sharedMaterial = value; }
     }
 
     public class MeshRenderer : Renderer { }

@@ -9,7 +9,7 @@ namespace UnityEngine
     public static class Resources
     {
         internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-        static readonly string[] textExts = { ".txt", ".json", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml", ".fnt" };
+        static readonly string[] textExts = { ".txt", ".json", ".bytes" };
 
         internal static string Norm(string path) => path.Replace('\\', '/').Trim('/');
 

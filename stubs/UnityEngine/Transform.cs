@@ -29,12 +29,9 @@ namespace UnityEngine
         }
         public Vector3 lossyScale => _parent == null ? ls : Vector3.Scale(_parent.lossyScale, ls);
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
+        public Vector3 forward => rotation * Vector3.forward;
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (ReferenceEquals(p, _parent)) return;
@@ -58,7 +55,6 @@ namespace UnityEngine
         static float Div(float a, float b) => b == 0 ? a : a / b;
 
         public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
         public Transform Find(string n)
@@ -100,18 +96,6 @@ namespace UnityEngine
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : rotation * translation;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) lr = lr * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) lr = lr * Quaternion.AngleAxis(angle, axis); else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -119,8 +103,6 @@ namespace UnityEngine
             if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
         }
 
-        public Vector3 TransformPoint(Vector3 p) => L2W.Point(p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 TransformVector(Vector3 v) => L2W.Vector(v);
         public Vector3 InverseTransformPoint(Vector3 p) => L2W.Inverse().Point(p);
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
