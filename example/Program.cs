@@ -71,6 +71,7 @@ public static class Host
     public static void Start(string scene)
     {
         EngineHost.Reset();
+        EngineHost.productName = Environment.GetEnvironmentVariable("PRODUCT_NAME") ?? EngineHost.productName;
         SceneManager.sceneLoaded -= OnSceneLoaded;
         SceneManager.sceneLoaded += OnSceneLoaded;
         SceneManager.LoadScene(scene);
@@ -164,7 +165,8 @@ public static class Host
                 else
                     values[i] = ps[i].DefaultValue;
             }
-            method.Invoke(component, values);
+            try { method.Invoke(component, values); }
+            catch (TargetInvocationException e) { Console.Error.WriteLine("Exception: " + e.InnerException); }
             return;
         }
         Console.WriteLine("no method " + methodName + " on " + objectName);

@@ -72,7 +72,7 @@ public class HomeTests
         Assert.False(OutDoorUIController.instance.transform.FindChild("Panel_Menu").gameObject.activeSelf);
         Assert.True(hud._panelfullsleep.activeSelf);
         hud.ButtonFullSleep();
-        Assert.Equal(70, PlayerPrefsKey.GetGameCoins());
+        Assert.Equal(125, PlayerPrefsKey.GetGameCoins());
         Assert.False(hud._panelfullsleep.activeSelf);
         Assert.Equal("2", hud.current_level.text);
         Assert.True(UIUpgrade.instance.panel.activeSelf);
@@ -83,6 +83,17 @@ public class HomeTests
         Assert.Equal(0.35f, Fill(hud.button_kitchenroom), 4);
         Assert.True(Child(hud.button_kitchenroom, "CurrentValue").activeSelf);
         Assert.Equal("35%", Child(hud.button_kitchenroom, "CurrentValue").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void LevelUpPaysTheNewLevelsRewardOnce()
+    {
+        Open("home", "GameCoins", 100, "GameExp", 44f, "StateHappy", 50f);
+        PLayerStateManager.instance.ChangeValueHappy(5f);
+        Assert.Equal(2, PLayerStateManager.instance.CurrentLevel);
+        Assert.Equal(155, PlayerPrefsKey.GetGameCoins());
+        PLayerStateManager.instance.ChangeValueHappy(5f);
+        Assert.Equal(155, PlayerPrefsKey.GetGameCoins());
     }
 
     [Fact]
@@ -182,7 +193,7 @@ public class HomeTests
         Assert.Equal("SmallGamesScene", Scene());
         Assert.Equal("home", PlayerPrefs.GetString("PreviousScene"));
         EngineHost.Step();
-        Assert.NotNull(GameObject.Find("Labrador(Clone)"));
+        Assert.NotNull(GameObject.Find("Player(Clone)"));
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.Step();
         EngineHost.Step();

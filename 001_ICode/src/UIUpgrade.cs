@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The level-up panel.
+/// The level-up panel: shown on each level-up, which pays the new level's reward.
 /// </summary>
 public class UIUpgrade : MonoBehaviour
 {
@@ -16,5 +16,6 @@ public class UIUpgrade : MonoBehaviour
     public static void Show()
     {
         instance.panel.SetActive(true);
+        PlayerPrefsKey.AddGameCoins(PLayerStateManager.instance.GetLevelReward());
     }
 }

@@ -76,6 +76,7 @@ public static class FurnitureScene
         GameObject ui = Make("UIRoot", null);
         ui.AddComponent<UICamera>().GetComponent<Camera>().orthographic = true;
         ui.GetComponent<Camera>().orthographicSize = 1f;
+        new GameObject("Ads").AddComponent<MobileAdsManager>();
         LivingRoomUIController room = Make("LivingRoomUI", ui.transform, true).AddComponent<LivingRoomUIController>();
         room.BackOutButton = Make("BackOutButton", room.transform, true);
         room.DanceButton = Make("DanceButton", room.transform, true);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The home (GameScene): outdoor and four rooms (camera, pet), the HUD, the rooms' UI, the more-apps panel, the
+/// The home (GameScene): outdoor and four rooms (camera, the pet LoadPlayer picks), the HUD, the rooms' UI, the more-apps panel, the
 /// ads manager; and the small games scene. `click HUD Report` prints the HUD.
 /// </summary>
 public static class HomeScene
@@ -64,8 +64,11 @@ public static class HomeScene
     static GameObject Room(string name, bool active, out GameObject player)
     {
         GameObject cam = Make(name + "Camera", null, active);
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
         cam.AddComponent<LivingRoomCameraController>();
         player = Make(name + "Player", null, active);
+        player.AddComponent<LoadPlayer>();
         return cam;
     }
 
@@ -90,6 +93,7 @@ public static class HomeScene
         hud.bedroom_camera = Room("BedRoom", false, out hud.bedroom_player);
         hud.bathroom_camera = Room("BathRoom", false, out hud.bathroom_player);
         hud.bathroom_statetrgger = Make("BathStateTrigger", null, false);
+        PetScene.Prefabs(hud.outdoor_camera.GetComponent<Camera>(), Make("Fly Camera", null, false).AddComponent<Camera>());
 
         Make("Panel_Menu", Make("OutDoorUI").AddComponent<OutDoorUIController>().transform);
         LivingRoomUIController living = RoomUI<LivingRoomUIController>("LivingRoomUI", hud.livingroom_camera);

@@ -29,6 +29,7 @@ public static class MathScene
     [Scene("MathMenu")]
     public static void BuildMenu()
     {
+        new GameObject("Ads").AddComponent<MobileAdsManager>();
         new GameObject("MathMenu").AddComponent<MathMenuUI>();
     }
 

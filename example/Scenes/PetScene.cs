@@ -147,23 +147,27 @@ static class PetScene
         return go;
     }
 
-    [Scene("pet")]
-    public static void Build()
+    // The ten pets as the prefabs SmallGamePlayer/<animal> that LoadPlayer instantiates.
+    internal static void Prefabs(Camera main, Camera temp)
     {
-        EngineHost.productName = Environment.GetEnvironmentVariable("PRODUCT_NAME") ?? EngineHost.productName;
-        Debug.Log("[Pet] " + Application.productName);
-        GameObject cam = Obj("Main Camera", null, 0, 1, -5, false);
-        cam.tag = "MainCamera";
-        Camera main = cam.AddComponent<Camera>();
-        cam.AddComponent<LivingRoomCameraController>();
-        cam.SetActive(true);
-        Camera temp = Obj("Fly Camera", null, 4, 1, 0).AddComponent<Camera>();
         foreach (Type type in Enum.GetValues(typeof(Type)))
         {
             GameObject pet = Pet(type, main, temp);
             EngineHost.RegisterAsset("SmallGamePlayer/" + type.ToString().Replace("Dog", "Labrador").Replace("Dalmation", "Dalmatian"), pet);
             pet.SetActive(true);
         }
+    }
+
+    [Scene("pet")]
+    public static void Build()
+    {
+        Debug.Log("[Pet] " + Application.productName);
+        GameObject cam = Obj("Main Camera", null, 0, 1, -5, false);
+        cam.tag = "MainCamera";
+        Camera main = cam.AddComponent<Camera>();
+        cam.AddComponent<LivingRoomCameraController>();
+        cam.SetActive(true);
+        Prefabs(main, Obj("Fly Camera", null, 4, 1, 0).AddComponent<Camera>());
         Obj("Room", null, 0, 0, 0).AddComponent<LoadPlayer>();
     }
 }
