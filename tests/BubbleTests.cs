@@ -233,4 +233,34 @@ public class BubbleTests
         Assert.Equal(3, GooglePlayManager.Instance.Scores[PushUserData.googleLoaderBoardId[1]]);
         Assert.Equal(1, GooglePlayManager.Instance.GetAchievement(PushUserData.googleAchievementId[1]).CurrentSteps);
     }
+
+    [Fact]
+    public void ShotAfterTheTurningBoardFliesWhereItIsAimed()
+    {
+        BubbleManager m = Play(3);
+        for (int i = 0; i < 3; i++)
+        {
+            EngineHost.Tap(560, 420);
+            EngineHost.Run(1.5f);
+        }
+        m.OnNextLevel();
+        m.OnNextLevel();
+        Shoot(m, 0, 2);
+        Assert.Equal(4, m._grid.Count);
+        Assert.True(Shown("Panelwin"));
+    }
+
+    [Fact]
+    public void ExchangeAndComboArePushedWhenSignedIn()
+    {
+        BubbleManager m = Play(1);
+        m.ExchangeBubble();
+        Assert.Null(GooglePlayManager.Instance.GetAchievement(PushUserData.googleAchievementId[20]));
+        GooglePlayConnection.HostSignIn();
+        m.ExchangeBubble();
+        Assert.Equal(2, GooglePlayManager.Instance.GetAchievement(PushUserData.googleAchievementId[21]).CurrentSteps);
+        Shoot(m, 0, 2);
+        Shoot(m, 0, 2);
+        Assert.Equal(1, GooglePlayManager.Instance.GetAchievement(PushUserData.googleAchievementId[24]).CurrentSteps);
+    }
 }

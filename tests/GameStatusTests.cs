@@ -28,4 +28,13 @@ public class GameStatusTests
             "==========r.name =  hunger      r.id = 1", "==========r.name =  sleep      r.id = 2"
         }, lines);
     }
+
+    [Fact]
+    public void StatusWithoutListIsPrintedWithAnEmptyOne()
+    {
+        EngineHost.Reset();
+        GameStatus status = JsonUtility.FromJson<GameStatus>("{\"gameName\":\"Pet\"}");
+        Assert.Empty(status.statusList);
+        status.GameStatusPrint();
+    }
 }

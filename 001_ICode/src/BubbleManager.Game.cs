@@ -165,6 +165,7 @@ public partial class BubbleManager
         _next.transform.position = waiting;
         PlaySound(exchange);
         Singleton<GameDataManager>.Instance.AddCount("Exchange");
+        Singleton<PushUserData>.Instance.ClickExchangeButton();
     }
 
     private void ClearBoards()
@@ -752,6 +753,7 @@ public partial class BubbleManager
         push.PushStarMessage(stars);
         push.PushLevelStarMessage();
         push.ShootBubbles();
+        push.RewardBubbles();
         push.Leaderboards();
     }
 

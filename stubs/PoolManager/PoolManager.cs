@@ -56,7 +56,8 @@ namespace PathologicalGames
             PoolManager.Pools.Remove(this);
         }
 
-        /// <summary>Reuses a despawned instance of the prefab, or makes a new one named prefab name + number (Text_A001).</summary>
+        /// <summary>Reuses a despawned instance of the prefab, or makes a new one named prefab name + number (Text_A001);
+        /// either starts at the world origin, unturned, as PoolManager's Spawn(prefab) gives it.</summary>
         public Transform Spawn(string prefabName)
         {
             var prefab = prefabs.Find(p => p != null && p.name == prefabName);
@@ -82,6 +83,8 @@ namespace PathologicalGames
             }
             spawned.Add(inst);
             inst.parent = transform;
+            inst.position = Vector3.zero;
+            inst.rotation = Quaternion.identity;
             inst.gameObject.SetActive(true);
             return inst;
         }

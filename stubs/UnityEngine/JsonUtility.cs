@@ -22,7 +22,9 @@ namespace UnityEngine
         {
             if (e.ValueKind != JsonValueKind.Object) return;
             foreach (var f in EngineHost.Fields(o.GetType()))
-                if (EngineHost.Serialized(f) && e.TryGetProperty(f.Name, out var v))
+                // A list or array that the JSON lacks comes back empty, as from Unity's serializer.
+                if (EngineHost.Serialized(f) && (e.TryGetProperty(f.Name, out var v)
+                    || (f.GetValue(o) == null && (f.FieldType.IsArray || EngineHost.IsList(f.FieldType)))))
                 {
                     var r = Read(f.FieldType, v, f.GetValue(o));
                     if (r != Skip) f.SetValue(o, r);
