@@ -144,6 +144,42 @@ public class LocaleTests : IDisposable
     }
 
     [Fact]
+    public void UnclearTakeIsPlayedBackAndTheNextIsHeardAtOnce()
+    {
+        EngineHost.Reset();
+        EngineHost.SetMicrophoneInput(Burst(0.5f, 0.6f, 2f).Concat(Burst(0f, 0.6f, 3f)).ToArray(), Hz);
+        Build("en", true, Cmd("how are you", PlayerListenStatus.Chat, "Friend", "I am fine."));
+        Panel();
+        Until(() => printed.ToString().Contains("[Audio] Pet: play Microphone"));
+        Assert.Contains("error 3301", printed.ToString());
+        EngineHost.Say("how are you");
+        Until(() => Spoken().Count > 0, 5f);
+        Assert.Equal("I am fine.", Spoken().Single());
+        Assert.DoesNotContain("Exception", printed.ToString());
+    }
+
+    [Fact]
+    public void WhileRepeatingEachTakeIsPlayedBackUntilTheStopButton()
+    {
+        EngineHost.Reset();
+        EngineHost.SetMicrophoneInput(Burst(0.5f, 0.6f, 2f).Concat(Burst(0f, 0.6f, 2f)).Concat(Burst(0f, 0.6f, 3f)).ToArray(), Hz);
+        Build("en", true, Cmd("repeat after me", PlayerListenStatus.Repeat, "Repeat", "I will repeat."));
+        new GameObject("Repeat").AddComponent<Repeat>().ListionController = pl;
+        pl.StopActionButton = new GameObject("Stop").AddComponent<UIButton>();
+        Panel();
+        EngineHost.Say("repeat after me");
+        EngineHost.Say("i have a ball");
+        EngineHost.Say("the sun is hot");
+        Until(() => printed.ToString().Split("[Audio] Pet: play Microphone").Length == 3);
+        Until(() => mic._Status == EnglishGLMicController.StatusEnum.LISTEN, 3f);
+        Assert.Equal(new[] { "I will repeat." }, Spoken());
+        Assert.True(pl.StopActionButton.isEnabled);
+        pl.stopAllAction();
+        Assert.False(pl.StopActionButton.isEnabled);
+        Assert.Equal(PlayerListenStatus.Idle, pl.currentStatus);
+    }
+
+    [Fact]
     public void EndOfSpeechInBaiduModeStartsListening()
     {
         EngineHost.Reset();

@@ -3,19 +3,31 @@
 /// </summary>
 public class AIGLMicController : EnglishGLMicController
 {
-    void Awake()
-    {
-        MatchAnswer += Handle;
-    }
-
     /// <summary>
     /// A take's text goes to the controller, which may then ask for the take to be played back.
+    /// An empty take, or any take while repeating, goes to the controller's RepeatVoice, never to
+    /// the English study's esm, which the pet has none of.
     /// </summary>
-    private void Handle(string text)
+    protected override void BaiduStt_STTResultDeleget(string text)
     {
         PlayerListenController.main.RepeatVoiceDelegate -= PlayBack;
         PlayerListenController.main.RepeatVoiceDelegate += PlayBack;
-        PlayerListenController.main.handle(text);
+        if (text.Equals(string.Empty) || PlayerListenController.main.currentStatus == PlayerListenStatus.Repeat)
+        {
+            PlayerListenController.main.RepeatVoice();
+        }
+        else
+        {
+            PlayerListenController.main.handle(text);
+        }
+    }
+
+    /// <summary>
+    /// A take the recognizer could not make out is answered as an empty one.
+    /// </summary>
+    protected override void BaiduStt_STTFailedResultDeleget()
+    {
+        BaiduStt_STTResultDeleget(string.Empty);
     }
 
     private void PlayBack()

@@ -501,7 +501,7 @@ public class EnglishGLMicController : MonoBehaviour
         AudioSouceSet.Play();
     }
 
-    private void BaiduStt_STTFailedResultDeleget()
+    protected virtual void BaiduStt_STTFailedResultDeleget()
     {
         Debug.Log("***BaiduStt_STTFailedResultDeleget***");
         esm.SpeakOut("You can say it again.", "PlayerReSpeak");
@@ -514,7 +514,7 @@ public class EnglishGLMicController : MonoBehaviour
         SetAudioSourceVolume(PlayerPrefs.GetFloat("Repeat_Volume", 1f));
     }
 
-    private void BaiduStt_STTResultDeleget(string obj)
+    protected virtual void BaiduStt_STTResultDeleget(string obj)
     {
         Debug.Log("2222223" + obj + "32222222");
         // An empty Baidu result asks the learner to repeat instead of matching.

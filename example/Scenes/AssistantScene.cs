@@ -79,7 +79,6 @@ public static class AssistantScene
         {
             // The panel drives the microphone, silent until `mic <file.wav>`.
             mic.currentSttType = EnglishGLMicController.STTType.BaiduSTT;
-            EngineHost.SetMicrophoneInput(new float[0], 16000);
             micPanel = new GameObject("MicPanel").AddComponent<BaiduRest.GLIptController>();
             micPanel.statusTxt = new GameObject("MicStatus").AddComponent<UnityEngine.UI.Text>();
             micPanel.volumeTxt = new GameObject("MicVolume").AddComponent<UnityEngine.UI.Text>();

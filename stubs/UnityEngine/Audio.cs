@@ -204,11 +204,11 @@ namespace UnityEngine
         }
     }
 
-    // One device once the host gives input. The input is heard while a recording runs, from its start on, then silence.
+    // One device, silent until the host gives input. The input is heard while a recording runs, from its start on, then silence.
     public static class Microphone
     {
         const string Device = "Microphone";
-        static float[] input;
+        static float[] input = new float[0];
         static int inputFreq;
         static double inputPos;
         static AudioClip rec;
@@ -219,7 +219,7 @@ namespace UnityEngine
         static Microphone()
         {
             EngineHost.OnFrame += Advance;
-            EngineHost.OnReset += () => { input = null; rec = null; recording = false; recPos = 0; };
+            EngineHost.OnReset += () => { input = new float[0]; rec = null; recording = false; recPos = 0; };
         }
 
         // Mono samples at a frequency; EngineHost.SetMicrophoneInput forwards here.
@@ -244,11 +244,11 @@ namespace UnityEngine
             SetInput(mono, c.frequency);
         }
 
-        public static string[] devices => input != null ? new[] { Device } : new string[0];
+        public static string[] devices => new[] { Device };
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            if (input == null || (deviceName != null && deviceName != "" && deviceName != Device))
+            if (deviceName != null && deviceName != "" && deviceName != Device)
             {
                 Debug.LogError("Microphone.Start: no such device");
                 return null;
