@@ -5,9 +5,10 @@ using UnityEngine;
 
 /// <summary>
 /// Dialogue assessment (EnglishDialogue_ICode): the NPC walks its path, after 3 s hands over to the
-/// assessment, the panel opens and a second later asks its first question (Google recognition);
-/// `say <words>` answers. The screen prints the question and answers shown. The English menu is
-/// EnglishStudyMain: `click EnglishMenu WordStudy|DialogueGame|StudyNumber|Back`.
+/// assessment, the panel opens and a second later asks its first question (Google recognition;
+/// with STT=baidu, Baidu's on microphone takes); `say <words>` answers. The screen prints the
+/// question and answers shown. The English menu is EnglishStudyMain:
+/// `click EnglishMenu WordStudy|DialogueGame|StudyNumber|Back`.
 /// </summary>
 public static class DialogueScene
 {
@@ -55,9 +56,16 @@ public static class DialogueScene
         EnglishStudyManager esm = root.AddComponent<EnglishStudyManager>();
         esm.tts = tts;
         esm.stt = root.AddComponent<DialogueSpeechToText>();
-        root.AddComponent<BaiduSTT>();
+        BaiduSTT baidu = root.AddComponent<BaiduSTT>();
         EnglishGLMicController mic = root.AddComponent<EnglishGLMicController>();
         mic.esm = esm;
+        if (System.Environment.GetEnvironmentVariable("STT") == "baidu")
+        {
+            // Baidu recognition: the microphone cycle, driven while the player is to speak.
+            mic.currentSttType = EnglishGLMicController.STTType.BaiduSTT;
+            baidu.url = SpeechServer.Start().Url;
+            new GameObject("MicInput").AddComponent<EnglishGLIptController>();
+        }
         EnglishDialogue d = root.AddComponent<EnglishDialogue>();
         d.assessBehaviour = root.AddComponent<ICode.ICodeBehaviour>();
         d._eGLMic = mic;

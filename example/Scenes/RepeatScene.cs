@@ -6,7 +6,8 @@ using UnityEngine;
 /// Repeat after me: the pet (PlayerAniController, RepeatStateMachine, Salsa3D on a mouth with
 /// says/saym/sayl blend shapes) barks hello, then listens. `mic <file.wav>` is what the player says;
 /// the pet plays the take back at pitch 1.3 while its mouth moves. The screen prints the state
-/// label, the take's length, the playback and the mouth weights.
+/// label, the take's length, the playback and the mouth weights. With SALSA=2d the mouth is
+/// Salsa2D on a SpriteRenderer with rest/small/medium/large sprites, and the screen prints the sprite.
 /// </summary>
 static class RepeatScene
 {
@@ -15,6 +16,7 @@ static class RepeatScene
         public UILabel label;
         public AudioSource voice;
         public Salsa3D salsa;
+        public Salsa2D salsa2D;
         public SkinnedMeshRenderer mouth;
         string shown = "";
         float since;
@@ -38,11 +40,24 @@ static class RepeatScene
                 since = t;
                 Log("[Repeat] {0:0.00} s: {1}", t, shown);
             }
-            float s = mouth.GetBlendShapeWeight(salsa.saySmallIndex), m = mouth.GetBlendShapeWeight(salsa.sayMediumIndex), l = mouth.GetBlendShapeWeight(salsa.sayLargeIndex);
-            if (voice.isPlaying || s + m + l > 0)
+            string shape;
+            bool open;
+            if (salsa2D)
+            {
+                Sprite sprite = salsa2D.spriteRenderer.sprite;
+                shape = string.Format("{0,-6} sprite {1}", salsa2D.say, sprite ? sprite.name : "none");
+                open = salsa2D.sayIndex > 0;
+            }
+            else
+            {
+                float s = mouth.GetBlendShapeWeight(salsa.saySmallIndex), m = mouth.GetBlendShapeWeight(salsa.sayMediumIndex), l = mouth.GetBlendShapeWeight(salsa.sayLargeIndex);
+                shape = string.Format(CultureInfo.InvariantCulture, "{0,-6} small {1,3:0} medium {2,3:0} large {3,3:0}", salsa.say, s, m, l);
+                open = s + m + l > 0;
+            }
+            if (voice.isPlaying || open)
             {
                 if (frames++ % 5 == 0)
-                    Log("[Mouth] {0:0.00} s: {1,-6} small {2,3:0} medium {3,3:0} large {4,3:0}", t, salsa.say, s, m, l);
+                    Log("[Mouth] {0:0.00} s: {1}", t, shape);
             }
             else
                 frames = 0;
@@ -90,17 +105,31 @@ static class RepeatScene
         AudioClip woof = Woof();
         ani.TouchActions = new[] { woof, woof, woof, woof, woof, woof };
 
-        var salsa = pet.AddComponent<Salsa3D>();
-        salsa.skinnedMeshRenderer = mouth;
-        salsa.audioSrc = voice;
-        salsa.GetBlendShapes();
-        salsa.AutoLinkMouth();
-
         var monitor = new GameObject("Screen").AddComponent<Monitor>();
         monitor.label = label;
         monitor.voice = voice;
-        monitor.salsa = salsa;
         monitor.mouth = mouth;
+        if (System.Environment.GetEnvironmentVariable("SALSA") == "2d")
+        {
+            // The 2D mouth: a sprite on a child, switched by the pet's voice (blank placeholder sprites).
+            var face = new GameObject("Mouth");
+            face.transform.parent = pet.transform;
+            var salsa2D = monitor.salsa2D = face.AddComponent<Salsa2D>();
+            salsa2D.spriteRenderer = face.GetComponent<SpriteRenderer>();
+            salsa2D.audioSrc = voice;
+            salsa2D.sayRestSprite = new Sprite("mouth-rest");
+            salsa2D.saySmallSprite = new Sprite("mouth-small");
+            salsa2D.sayMediumSprite = new Sprite("mouth-medium");
+            salsa2D.sayLargeSprite = new Sprite("mouth-large");
+        }
+        else
+        {
+            var salsa = monitor.salsa = pet.AddComponent<Salsa3D>();
+            salsa.skinnedMeshRenderer = mouth;
+            salsa.audioSrc = voice;
+            salsa.GetBlendShapes();
+            salsa.AutoLinkMouth();
+        }
         pet.SetActive(true);
     }
 }
