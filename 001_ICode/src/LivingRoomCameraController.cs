@@ -33,6 +33,8 @@ public class LivingRoomCameraController : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             pressed = true;
+            // Cleared on the next press, not on release, so the release that ends a drag is no tap.
+            isDrag = false;
             lastX = Input.mousePosition.x;
         }
         if (pressed && Input.GetMouseButton(0))
@@ -51,7 +53,6 @@ public class LivingRoomCameraController : MonoBehaviour
         if (Input.GetMouseButtonUp(0))
         {
             pressed = false;
-            isDrag = false;
         }
     }
 

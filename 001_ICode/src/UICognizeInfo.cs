@@ -13,6 +13,17 @@ public class UICognizeInfo : MonoBehaviour
         instance = this;
     }
 
+    // While the panel shows a fact, taps on the room's objects are ignored (Interactable).
+    void OnEnable()
+    {
+        UIMaskEvent.SetCognizeState(0);
+    }
+
+    void OnDisable()
+    {
+        UIMaskEvent.SetCognizeState(1);
+    }
+
     public static UICognizeInfo Instance()
     {
         return instance;

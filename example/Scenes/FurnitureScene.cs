@@ -9,19 +9,17 @@ using UnityEngine;
 public static class FurnitureScene
 {
     /// <summary>
-    /// The scene's click trigger on 3D objects: a click on a collider calls its Interactable.
+    /// The scene's click trigger on 3D objects: a click on a collider calls Method on it (Interactable.Interact here).
     /// </summary>
     public class ClickTrigger : MonoBehaviour
     {
+        public string Method = "Interact";
+
         void Update()
         {
             RaycastHit hit;
             if (Input.GetMouseButtonUp(0) && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit))
-            {
-                Interactable target = hit.collider.GetComponent<Interactable>();
-                if (target)
-                    target.Interact();
-            }
+                hit.collider.SendMessage(Method, null, SendMessageOptions.DontRequireReceiver);
         }
     }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using CrazyMinnow.SALSA;
@@ -13,32 +15,56 @@ using Room = PlayerAniController.SceneType;
 /// </summary>
 static class PetScene
 {
-    // The animator controller (scene data): triggers start states, a clip's end goes to Idle (event ResetPlayer)
-    // but sleep action 5 ends with event EnterSleep. Prints states, shown props, closed eyes.
+    // The animator controller (scene data): triggers start states, EnterIdle goes to Idle, a clip's end goes to Idle
+    // (event ResetPlayer) but sleep action 5 ends with event EnterSleep. A clip raises its events (Events: "state
+    // seconds Method [argument]") when its time passes them. Prints states, shown props, closed eyes, and where the
+    // pet, its shown props and its IK targets come to rest.
     class PetGraph : MonoBehaviour
     {
         public GameObject[] Props;
-        string seen = "";
+        public string[] Events;
+        readonly Places places = new Places();
+        string seen = "", clip;
+        float done;
+
+        void Play(Animator a, string name, string tag, float length)
+        {
+            a.SetState(clip = name, tag, 0, length);
+            done = -1;
+        }
+
+        // A clip's object curve: shows the pet's child of that name.
+        void ShowChild(string child)
+        {
+            GetComponentsInChildren<Transform>(true).First(t => t.name == child).gameObject.SetActive(true);
+        }
 
         void LateUpdate()
         {
             Animator a = GetComponent<Animator>();
             AnimatorStateInfo s = a.GetCurrentAnimatorStateInfo(0);
+            float time = Mathf.Min(s.normalizedTime, 1) * s.length;
+            foreach (string[] e in Events.Select(e => e.Split(' ')).Where(e => e[0] == clip))
+                if (float.Parse(e[1], CultureInfo.InvariantCulture) > done && float.Parse(e[1], CultureInfo.InvariantCulture) <= time)
+                    SendMessage(e[2], e.Length > 3 ? e[3] : null);
+            done = time;
             Func<string, bool> take = t => { bool on = a.GetTrigger(t); a.ResetTrigger(t); return on; };
             string action = "action" + a.GetInteger("ActionType"), touch = "touch" + a.GetInteger("TouchType"), state = null;
             bool end = s.length > 0 && s.normalizedTime >= 1;
             if (take("EnterAction") || (s.IsTag("BigAction") && !s.IsName(action)))
-                a.SetState(state = action, "BigAction", 0, 6);
+                Play(a, state = action, "BigAction", 6);
             else if (take("EnterTouch") || (s.IsTag("PartsAni") && !s.IsName(touch)))
-                a.SetState(state = touch, "PartsAni", 0, 2);
+                Play(a, state = touch, "PartsAni", 2);
             else if (end && s.IsName("action5"))
             {
                 a.SetState("action5", "BigAction", 0, 0);
                 SendMessage("EnterSleep");
             }
-            else if (take("EnterIdle") || (end && !s.IsTag("Idle")))
+            else if (take("EnterIdle"))
+                Play(a, state = "Idle", "Idle", 1);
+            else if (end && !s.IsTag("Idle"))
             {
-                a.SetState(state = "Idle", "Idle");
+                Play(a, state = "Idle", "Idle", 1);
                 SendMessage("ResetPlayer");
             }
             if (state != null)
@@ -48,6 +74,39 @@ static class PetScene
                 now += " (eyes closed)";
             if (now != seen)
                 Console.WriteLine("[Shown] " + ((seen = now) == "" ? "-" : now.Trim()));
+            foreach (GameObject g in Props.Append(gameObject))
+                places.See("[At] " + g.name, g.activeInHierarchy, g.transform.position);
+            foreach (AimIK ik in GetComponentsInChildren<AimIK>())
+                places.See("[IK] " + ik.name + " target", true, ik.solver.IKPosition);
+        }
+    }
+
+    // Prints "label place" when a shown thing's place comes to rest (the same three frames running) other than the
+    // one last printed (at first, where it was built).
+    class Places
+    {
+        readonly Dictionary<string, Vector3[][]> seen = new Dictionary<string, Vector3[][]>();
+
+        public void See(string label, bool shown, params Vector3[] place)
+        {
+            Vector3[][] s;
+            if (!seen.TryGetValue(label, out s))
+                seen[label] = s = new[] { place, place, place };
+            else if (shown && place.SequenceEqual(s[0]) && place.SequenceEqual(s[1]) && !place.SequenceEqual(s[2]))
+                Console.WriteLine(label + " " + string.Join(" ", s[2] = place));
+            s[1] = s[0];
+            s[0] = place;
+        }
+    }
+
+    // The room's stack of boxes; prints their places when they come to rest somewhere new.
+    class Boxes : MonoBehaviour
+    {
+        readonly Places places = new Places();
+
+        void LateUpdate()
+        {
+            places.See("[Boxes]", true, GetComponentsInChildren<BoxTrriger>().Select(b => b.transform.position).ToArray());
         }
     }
 
@@ -143,8 +202,67 @@ static class PetScene
             p.CameraTargetTrans = Obj("Pond view", null, 3, 1, -3).transform;
             p.playerWaterTrans = Obj("Pond", null, 3, 0, 0).transform;
         }
-        go.AddComponent<PetGraph>().Props = go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Where(g => g != go && !g.activeSelf).ToArray();
+        string[] events = Toys(type, go, p);
+        PetGraph graph = go.AddComponent<PetGraph>();
+        graph.Events = events;
+        graph.Props = go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Where(g => g != go && !g.activeSelf).ToArray();
         return go;
+    }
+
+    // The toys of the basset, seal and giraffe prefabs with their controllers and aims; returns the events of their
+    // action clips (action 3 has no toy; the seal's ring is hidden by SealToyAnimationEnd at its clip's event).
+    static string[] Toys(Type type, GameObject go, PlayerAniController p)
+    {
+        string[] events = { };
+        if (type == Type.Basset)
+        {
+            BassetAnimatedToysControler toys = go.AddComponent<BassetAnimatedToysControler>();
+            toys.gameobjA = Obj("Frisbee", go, 2, 0, -1, false);
+            toys.gameobjA.AddComponent<Animator>();
+            toys.gameobjB = Obj("Footprints", go, 0, 0, -0.5f, false);
+            toys.gameobjD = Obj("Hole", go, 0.6f, 0, -0.8f, false);
+            toys.ball_posA1 = Obj("Mouth", go, 0, 1.3f, -0.6f).transform;
+            toys.ball_posA31 = Obj("FrisbeeDrop", go, 0.8f, 0, -1.2f).transform;
+            toys.ball_posA41 = Obj("FrisbeeThrow", go, -1.5f, 0, -1.5f).transform;
+            AimMove aim = toys.gameobjA.AddComponent<AimMove>();
+            aim.aimIK = Obj("HeadAim", go, 0, 1.6f, 0).AddComponent<AimIK>();
+            aim.pin = toys.gameobjA.transform;
+            events = new[] { "action1 0 ActionA1", "action1 1.5 ActionA2", "action1 4 ActionA3", "action1 5.2 ActionA4", "action1 6 HideActionA",
+                "action2 0 ActionB", "action2 6 HideActionB", "action4 0.5 ActionD", "action4 6 HideActionD" };
+        }
+        else if (type == Type.Seal)
+        {
+            p.other = Obj("Rock", null, 1.2f, 0, 0.5f).transform;
+            SealAnimatedToysControler toys = go.AddComponent<SealAnimatedToysControler>();
+            toys.playerAni = go.GetComponent<Animator>();
+            toys.gameobjA = Obj("Ball", go, -1.2f, 0.2f, -1, false);
+            toys.gameobjA.AddComponent<Animator>();
+            toys.gameobjB = Obj("Ring", go, -1.2f, 0.2f, -1, false);
+            toys.gameobjD = Obj("Pool", go, 0, 0, 0, false);
+            toys.actionD_water = Obj("Splash", toys.gameobjD, 0, 0.3f, 0, false);
+            toys.Fish = Obj("RewardFish", go, 0, 1.2f, -0.7f, false);
+            toys.ball_body_parent = toys.ball_posA1 = toys.actionB_path = Obj("Nose", go, 0, 1.3f, -0.6f).transform;
+            toys.ball_out_parent = go.transform;
+            toys.ball_posA51 = Obj("BallBounce", go, 0.6f, 0.2f, -1.2f).transform;
+            toys.ball_posA52 = Obj("BallRest", go, 1.2f, 0.2f, -1).transform;
+            toys.action_4 = Obj("PoolSpot", null, -1.5f, 0, 1).transform;
+            go.AddComponent<SealToyAnimationEnd>().alphabet = "B";
+            AimMoveOnce look = Obj("LookAtChild", go, 0, 1, -3).AddComponent<AimMoveOnce>();
+            look.aimIK = Obj("Neck", go, 0, 1, 0).AddComponent<AimIK>();
+            look.pin = look.transform;
+            events = new[] { "action1 0 ActionA1", "action1 1.5 ActionA2", "action1 2.5 ActionA3", "action1 3 ActionA4", "action1 4 ActionA5",
+                "action1 6 HideActionA", "action2 0 ActionB", "action2 3 EndAnimation", "action4 0 ActionD", "action4 2 ActionDW", "action4 6 HideActionD" };
+        }
+        else if (type == Type.Giraffe)
+        {
+            GiraffeCarrotAnim carrots = go.AddComponent<GiraffeCarrotAnim>();
+            carrots.carrot1 = Obj("Carrot1", go, 0, 1.9f, -0.6f, false);
+            carrots.carrot2 = Obj("Carrot2", go, 0, 1.9f, -0.6f, false);
+            carrots.carrot3 = Obj("Carrot3", go, 0, 1.9f, -0.6f, false);
+            events = new[] { "action2 0.5 ShowChild Carrot1", "action2 2 ShowCarrot2", "action2 3.5 ShowCarrot3", "action2 6 HideAllCarrot",
+                "action4 6 GiraffeEndDrinkWater" };
+        }
+        return events;
     }
 
     [Scene("pet")]
@@ -156,6 +274,7 @@ static class PetScene
         cam.tag = "MainCamera";
         Camera main = cam.AddComponent<Camera>();
         cam.AddComponent<LivingRoomCameraController>();
+        cam.AddComponent<FurnitureScene.ClickTrigger>().Method = "GiveBoxForce";
         cam.SetActive(true);
         Camera temp = Obj("Fly Camera", null, 4, 1, 0).AddComponent<Camera>();
         foreach (Type type in Enum.GetValues(typeof(Type)))
@@ -165,5 +284,16 @@ static class PetScene
             pet.SetActive(true);
         }
         Obj("Room", null, 0, 0, 0).AddComponent<LoadPlayer>();
+        GameObject boxes = Obj("Boxes", null, -2.6f, 0, 0, false);
+        boxes.AddComponent<BoxControler>();
+        boxes.AddComponent<Boxes>();
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject box = Obj("Box" + i, boxes, -2.6f, 0.3f + i * 0.5f, 0);
+            box.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+            box.AddComponent<Rigidbody>().useGravity = false;
+            box.AddComponent<BoxTrriger>();
+        }
+        boxes.SetActive(true);
     }
 }
