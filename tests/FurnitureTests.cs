@@ -165,21 +165,45 @@ public class FurnitureTests
 
     [Theory]
     [InlineData(0)]
-    [InlineData(1)]
-    [InlineData(2)]
     [InlineData(3)]
-    public void NoTapWhileOverTheUIDraggingReadingFactsOrDancing(int gate)
+    public void NoTapWhileOverTheUIOrDancing(int gate)
     {
         Begin();
         Build(false);
         UIMaskEvent.IsMouseOverUI = gate == 0;
-        LivingRoomCameraController.isDrag = gate == 1;
-        UIMaskEvent.IsCognizeUIShow = gate == 2;
         Make("Dance", null).AddComponent<SoundControl>().IsDance = gate == 3;
         interactable.Interact();
         EngineHost.Step();
         Assert.False(Panel);
         Assert.True(room.BackOutButton.activeSelf && kitchen.BackOutButton.activeSelf);
+    }
+
+    [Fact]
+    public void ACameraDragEndingOverTheSofaIsNoTapButATapIs()
+    {
+        Begin();
+        FurnitureScene.Build();
+        EngineHost.Step();
+        GameObject panel = Object.FindObjectOfType<UIFurnitureInfo>().panelfurniture;
+        Host.Execute("drag 500 300 700 300");
+        Assert.False(panel.activeSelf);
+        Host.Execute("tap 700 300");
+        Assert.True(panel.activeSelf);
+    }
+
+    [Fact]
+    public void NoTapWhileTheFactPanelShows()
+    {
+        Begin();
+        Build(false);
+        GameObject fact = Make("CognizeInfo", null, false);
+        fact.AddComponent<UICognizeInfo>();
+        fact.SetActive(true);
+        interactable.Interact();
+        Assert.False(Panel);
+        fact.SetActive(false);
+        interactable.Interact();
+        Assert.True(Panel);
     }
 
     [Fact]

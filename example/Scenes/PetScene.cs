@@ -45,8 +45,11 @@ static class PetScene
             AnimatorStateInfo s = a.GetCurrentAnimatorStateInfo(0);
             float time = Mathf.Min(s.normalizedTime, 1) * s.length;
             foreach (string[] e in Events.Select(e => e.Split(' ')).Where(e => e[0] == clip))
-                if (float.Parse(e[1], CultureInfo.InvariantCulture) > done && float.Parse(e[1], CultureInfo.InvariantCulture) <= time)
+            {
+                float at = float.Parse(e[1], CultureInfo.InvariantCulture);
+                if (at > done && at <= time)
                     SendMessage(e[2], e.Length > 3 ? e[3] : null);
+            }
             done = time;
             Func<string, bool> take = t => { bool on = a.GetTrigger(t); a.ResetTrigger(t); return on; };
             string action = "action" + a.GetInteger("ActionType"), touch = "touch" + a.GetInteger("TouchType"), state = null;
@@ -232,8 +235,8 @@ static class PetScene
         }
         else if (type == Type.Seal)
         {
-            p.other = Obj("Rock", null, 1.2f, 0, 0.5f).transform;
             SealAnimatedToysControler toys = go.AddComponent<SealAnimatedToysControler>();
+            p.other = toys.other = Obj("Rock", null, 1.2f, 0, 0.5f).transform;
             toys.playerAni = go.GetComponent<Animator>();
             toys.gameobjA = Obj("Ball", go, -1.2f, 0.2f, -1, false);
             toys.gameobjA.AddComponent<Animator>();
