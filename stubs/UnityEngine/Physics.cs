@@ -144,7 +144,7 @@ namespace UnityEngine
         void FixedUpdate()
         {
             float dt = Time.deltaTime;
-            if (isKinematic) { force = velocity = Vector3.zero; return; }
+            if (isKinematic) { force = velocity = Vector3.zero; return; }   // a kinematic body keeps no velocity, as in Unity
             velocity += (force + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
             force = Vector3.zero;
             transform.position += velocity * dt;
