@@ -205,9 +205,8 @@ static class PetScene
             p.CameraTargetTrans = Obj("Pond view", null, 3, 1, -3).transform;
             p.playerWaterTrans = Obj("Pond", null, 3, 0, 0).transform;
         }
-        string[] events = Toys(type, go, p);
         PetGraph graph = go.AddComponent<PetGraph>();
-        graph.Events = events;
+        graph.Events = Toys(type, go, p);
         graph.Props = go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Where(g => g != go && !g.activeSelf).ToArray();
         return go;
     }
