@@ -164,6 +164,13 @@ public class AssistantTests : IDisposable
         Until(() => Listening);
         Assert.Equal(new[] { "OK, a story.", "Fox", "A fox was hungry", "It ate grapes" }, Spoken());
         Assert.Equal(3, Reply);
+        Clear();
+        GameObject.Find("TallStory").GetComponent<TallStory>().doAction();
+        Until(() => Spoken().Count == 1);
+        GameObject.Find("TallStory").GetComponent<TallStory>().doAction();   // again while its title is spoken
+        Until(() => Spoken().Count == 3);   // one sentence at a time
+        Until(() => Listening);
+        Assert.Equal(new[] { "Fox", "Fox", "A fox was hungry", "It ate grapes" }, Spoken());
     }
 
     [Fact]
@@ -224,6 +231,24 @@ public class AssistantTests : IDisposable
         Assert.NotSame(first, song.source.clip);
         Until(() => Listening, 4f);
         Say("how are you", "I am fine.");
+        Until(() => Listening);
+        Say("next", "Why do you say next?");   // the song's sub-commands ended with the chat
+    }
+
+    [Fact]
+    public void NextSongIsNotCutAtTheLastOnesEnd()
+    {
+        EngineHost.Reset();
+        Build(All);
+        song.playlist = new[] { AudioClip.Create("a", 16000, 1, 8000, false), AudioClip.Create("b", 16000, 1, 8000, false) };
+        Say("sing a song", "OK, a song.");
+        Until(() => song.source.isPlaying);
+        EngineHost.Run(1f);
+        song.Next();
+        EngineHost.Run(1.5f);
+        Assert.True(song.source.isPlaying);
+        EngineHost.Run(0.6f);
+        Assert.False(song.source.isPlaying);
     }
 
     [Fact]

@@ -92,6 +92,13 @@ public class EnglishTests
             EngineHost.Step();
             Assert.Equal(expect, Tiles(m));
         }
+        Object.DestroyImmediate(m.transform.FindChild("4").gameObject);   // "duck" gets no tiles
+        EngineHost.Run(3.1f);
+        m.ShowNextWord();
+        EngineHost.Run(3.1f);
+        m.ShowNextWord();
+        EngineHost.Step();
+        Assert.Equal("5:APPLE", Tiles(m));
     }
 
     [Fact]

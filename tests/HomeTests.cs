@@ -117,6 +117,17 @@ public class HomeTests
     }
 
     [Fact]
+    public void LoadPlayerPutsThePetAtItsRoomsPlace()
+    {
+        EngineHost.Reset();
+        GameObject room = new GameObject("Room");
+        room.transform.position = new Vector3(3, 0, 2);
+        room.AddComponent<LoadPlayer>();
+        EngineHost.Step();
+        Assert.Equal(new Vector3(3, 0, 2), room.transform.GetChild(0).position);
+    }
+
+    [Fact]
     public void DalmatianBuildClosesTheWeatherIndoors()
     {
         Open("home");

@@ -63,6 +63,8 @@ public class PetToysTests
         Assert.True(toys.Fish.activeSelf);
         EngineHost.Run(1.6f);
         Assert.False(toys.Fish.activeSelf);
+        toys.ActionB();   // the ball is hidden already
+        Assert.True(toys.gameobjB.activeSelf);
     }
 
     [Fact]

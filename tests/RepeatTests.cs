@@ -67,10 +67,11 @@ public class RepeatTests
         Assert.Equal("PlayAction", label.text);   // waits until the pet can speak
         anim.SetState("idle", "Idle");
         var seen = new List<string> { label.text };
-        float listenAt = 0, speakAt = 0, idleAt = 0;
+        float listenAt = 0, speakAt = 0, idleAt = 0, talk = 0;
         while (idleAt == 0 && Time.time < 10)
         {
             EngineHost.Step();
+            if (label.text == "Speak") talk = Mathf.Max(talk, repeat._TalkValNormal);
             if (label.text == seen[^1]) continue;
             seen.Add(label.text);
             if (label.text == "Listen")
@@ -98,10 +99,15 @@ public class RepeatTests
         float play = (0.5f + speakAt - listenAt - 0.8f / 3) / 1.3f;
         Assert.InRange(idleAt - speakAt, play - 0.01f, play + 0.03f);
         Assert.False(anim.GetBool("Speak"));
+        Assert.True(talk > 0.9f);   // the mouth follows the loud take
         Assert.True(Microphone.IsRecording(null));
 
         repeat.enabled = false;
         Assert.Equal("Stop", label.text);
+        Assert.False(Microphone.IsRecording(null));
+        repeat.enabled = true;
+        Assert.Equal("Idle", label.text);
+        Assert.True(Microphone.IsRecording(null));
     }
 
     // The English lesson's microphone controller (inactive) hearing the burst.
@@ -203,6 +209,8 @@ public class RepeatTests
         EngineHost.Reset();
         var salsa = Face(Clip(1f, 0.8f), out var mouth);
         Assert.Equal((2, 3, 1), (salsa.saySmallIndex, salsa.sayMediumIndex, salsa.sayLargeIndex));
+        salsa.gameObject.SetActive(false);   // hidden and shown again
+        salsa.gameObject.SetActive(true);
         salsa.Play();
         EngineHost.Run(0.5f);
         Assert.Equal("Large", salsa.say);
@@ -290,12 +298,13 @@ public class RepeatTests
         }
         Assert.Equal(50f, salsa3.sayAmount.sayLarge);   // 5 frames of blend speed 10
         Assert.Equal(0f, salsa3.sayAmount.sayMedium);
+        Assert.Equal(10f, SalsaUtility.Lerp3DEyeTracking(8f, 10f, 5f));
     }
 
     public class Listener : MonoBehaviour
     {
         public List<string> heard = new List<string>();
-        void Salsa_OnTalkStatusChanged(SalsaStatus status) => heard.Add(status.talkerName + " " + status.isTalking + " " + status.clipName);
+        void Salsa_OnTalkStatusChanged(SalsaStatus status) => heard.Add(status.talkerName + " " + ((Component)status.instance).name + " " + status.isTalking + " " + status.clipName);
     }
 
     [Fact]
@@ -305,6 +314,8 @@ public class RepeatTests
         var listener = new GameObject("Listener").AddComponent<Listener>();
         var salsa3 = Face(Clip(0.5f, 0.8f), out _);
         var salsa2 = Face2D(Clip(0.5f, 0.8f), Sprites());
+        Face(Clip(0.5f, 0.8f), out _).name = "Quiet";   // a second talker of each kind wakes last
+        Face2D(Clip(0.5f, 0.8f), Sprites()).name = "Quiet2D";
         salsa3.broadcast = salsa2.broadcast = true;
         salsa3.broadcastReceivers = salsa2.broadcastReceivers = new[] { listener.gameObject };
         EngineHost.Run(0.5f);
@@ -312,6 +323,6 @@ public class RepeatTests
         salsa3.Play();
         salsa2.Play();
         EngineHost.Run(2f);
-        Assert.Equal(new[] { "Face True hello", "Face2D True hello", "Face False hello", "Face2D False hello" }, listener.heard);
+        Assert.Equal(new[] { "Face Face True hello", "Face2D Face2D True hello", "Face Face False hello", "Face2D Face2D False hello" }, listener.heard);
     }
 }

@@ -51,7 +51,7 @@ public class BassetAnimatedToysControler : MonoBehaviour {
 	public void HideActionA(){
 		if(gameobjA!=null){
 			// Stops the toy's own child animator before hiding it.
-			gameobjA.GetComponentInChildren<Animator>().Stop();
+			gameobjA.GetComponentInChildren<Animator>(true).Stop();
 			gameobjA.SetActive(false);
 		}
 	}

@@ -18,7 +18,6 @@ public class JsonTest : MonoBehaviour
             return null;
         }
 
-        // The reader is not disposed, so the file handle stays open until it is collected.
         StreamReader r = new StreamReader(Application.dataPath + "/Resources/Command.json");
 
         if (r == null)
@@ -27,6 +26,7 @@ public class JsonTest : MonoBehaviour
         }
 
         string json = r.ReadToEnd();
+        r.Close();
         Debug.Log("json = " + json);
 
         if (json.Length > 0)

@@ -40,10 +40,9 @@ public class LoadPlayer : MonoBehaviour {
         // Instantiate then throws.
         GameObject playerPrefab = Resources.Load(s_player) as GameObject;
         GameObject player = Instantiate(playerPrefab);
-        // Setting parent keeps the world pose, so the position below is world origin, not local,
-        // while rotation is reset locally.
+        // The player is placed at this object's position with its rotation reset locally.
         player.transform.parent = transform;
-        player.transform.position = Vector3.zero;
+        player.transform.localPosition = Vector3.zero;
         player.transform.localRotation = Quaternion.identity;
     }
     #endregion

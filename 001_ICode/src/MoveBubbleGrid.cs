@@ -209,8 +209,8 @@ public class MoveBubbleGrid : MonoBehaviour {
 		int MaxRow=this.MaxRow;
 		int MaxRowMin=MaxRow-3<=0?0:MaxRow-3;
 		
-		// The upper bound is exclusive, so the top filled row itself is left out.
-		for(int i = MaxRowMin; i < MaxRow; i++){
+		// Scans the top filled row and up to three below.
+		for(int i = MaxRowMin; i <= MaxRow; i++){
 			for(int j = 0; j < G.movecols; j++)
 			{
 				var bubble = boxGrid[i, j];

@@ -701,9 +701,8 @@ public class PlayerAniController : MonoBehaviour
         }
         if (!EyesSet.enabled)
             EyesSet.enabled = true;
-        // Index 4 is the closed-eye shape for animals other than bear and poodle; only that index
-        // is cleared here.
-        BlendShapes.SetBlendShapeWeight(4, 0.0f);
+        // Opens the eyes: clears the closed-eye shape of this animal.
+        ExitSleep();
         if (CurrentPlayerType == PlayerType.Dog)
         {
             if (HandBone.activeSelf)

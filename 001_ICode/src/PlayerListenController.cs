@@ -263,8 +263,9 @@ public class PlayerListenController : MonoBehaviour
                         default:
                             break;
                     }
-                    // Only actions with sub-instructions keep the controller in sub-command mode.
-                    if (actionDefinition)
+                    // Only actions with sub-instructions, just found for this command, keep the
+                    // controller in sub-command mode.
+                    if (actionDefinition && (currentCom.actionType == PlayerListenStatus.Singing || currentCom.actionType == PlayerListenStatus.TallStory || currentCom.actionType == PlayerListenStatus.Dancing))
                     {
                         hasSubCommand = actionDefinition.subInstructions.Length == 0 ? false : true;
                     }
@@ -304,7 +305,7 @@ public class PlayerListenController : MonoBehaviour
                     // When no sub-command matches, sub-command mode ends and the same text is
                     // matched again as a top-level command.
                     hasSubCommand = false;
-                    handle(result);
+                    TranslateRequestResult(result, string.Empty, false);
                 }
             }
         }

@@ -159,7 +159,12 @@ public class RepeatStateMachine : MonoBehaviour {
             count += lastPos;
             lastPos = 0;
         }
-        if (Microphone.devices.Length != 0) {
+        // While the take plays back, its output is read instead.
+        if (Equals(state.currentState, AnimalsStates.Speak)) {
+            AudioSouceSet.GetOutputData(m_dataForCalAvgVol, 0);
+            count = m_dataForCalAvgVol.Length;
+        }
+        else if (Microphone.devices.Length != 0) {
             AudioSouceSet.clip.GetData(m_dataForCalAvgVol, lastPos);
         }
 
@@ -322,7 +327,7 @@ public class RepeatStateMachine : MonoBehaviour {
 
     }
     void Speak_StateUpdate() {
-        AudioSouceSet.GetOutputData(m_dataForCalAvgVol, 0);
+        CalAvgVol();
         _Had_Ply_Secs = AudioSouceSet.time;
         // Maps the smoothed level into 0 to 1 between the floor and the loudest level heard while
         // listening.
@@ -374,14 +379,16 @@ public class RepeatStateMachine : MonoBehaviour {
         try {
             DestroyImmediate(AudioSouceSet.clip);
         } catch { }
-        if (Microphone.devices.Length != 0) {
-            AudioSouceSet.clip = Microphone.Start(null, true, _Mic_Max_Rec_Sec, _Mic_Rec_Freq);
-        }
     }
     void OnDisable() {
-        // Disabling the component moves it to Stop, which ends the current recording and starts a
-        // new looping one.
+        // Disabling the component moves it to Stop, which ends the current recording; enabling it
+        // again goes back to Idle, which starts a new one.
         currentState = AnimalsStates.Stop;
+    }
+    void OnEnable() {
+        if (Equals(state.currentState, AnimalsStates.Stop)) {
+            currentState = AnimalsStates.Idle;
+        }
     }
     #endregion
 
@@ -390,7 +397,6 @@ public class RepeatStateMachine : MonoBehaviour {
     /// </summary>
     /// <param name="pitch"></param>
     public void SetAudioSourcePitch(float pitch) {
-        pitch = 1.3f;
         AudioSouceSet.pitch = pitch;
     }
     /// <summary>

@@ -94,11 +94,11 @@ public class RoundedMoveLevel : MonoBehaviour
 									removeIndex=createMesh.GetUnlinkedRotate();
 									createMesh.RemoveBubbles(removeIndex,CreateMesh.RemoveType.UnlinkRemoval);
 								}
+								// Already removed: despawned or destroyed at the end of the frame.
+								continue;
 							}
 						}
 						
-						// Reads the same bubble again after a possible removal above; Unity's bool
-						// check is false for a destroyed object.
 						if(bubble && bubble.type != Bubble.Type.Color15){
 							bool getCol;
 							if(CommonDataBubble.current_game_addType==1){

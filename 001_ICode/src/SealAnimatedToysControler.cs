@@ -81,7 +81,7 @@ public class SealAnimatedToysControler : MonoBehaviour
     {
         if (gameobjA != null)
         {
-            gameobjA.GetComponentInChildren<Animator>().Stop();
+            gameobjA.GetComponentInChildren<Animator>(true).Stop();
             gameobjA.SetActive(false);
             gameobjA.transform.position = gameobjBPos;
         }
@@ -111,8 +111,8 @@ public class SealAnimatedToysControler : MonoBehaviour
 
     public void HideAction(string _alphabet)
     {
-        // Cancels any pending WaitToHideB or WaitToHideWater before the fish state is set again.
-        StopAllCoroutines();
+        // Cancels a pending WaitToHideB before the fish state is set again.
+        StopCoroutine("WaitToHideB");
 
         if (Fish!=null)
         {
@@ -123,7 +123,7 @@ public class SealAnimatedToysControler : MonoBehaviour
         {
             HideActionB();
 
-            StartCoroutine(WaitToHideB());
+            StartCoroutine("WaitToHideB");
         }
     }
 

@@ -40,7 +40,9 @@ public class SingSong : BaseActionDefinition
     {
         source.time = 0;
         source.Play();
-        // SongEnd is scheduled for the clip length, so Stop must cancel it or it would still fire.
+        // SongEnd is scheduled for the clip length, so Stop must cancel it or it would still fire;
+        // one still pending from the song before is cancelled here.
+        CancelInvoke("SongEnd");
         Invoke("SongEnd", source.clip.length);
     }
 

@@ -46,6 +46,8 @@ public class TallStory : BaseActionDefinition
             }
             tellListIndex = 0;
             currentStoryIndex = UnityEngine.Random.Range(0, storysList.Count);
+            // A story still being told is replaced, keeping a single subscription.
+            TextToSpeech.tellnextstroy -= TellNext;
             TellAStory();
         }
     }

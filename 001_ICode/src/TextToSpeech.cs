@@ -366,6 +366,8 @@ public class TextToSpeech : MonoBehaviour
                 controller.isSpeaking = false;
             }
             UpdateStatus("Error Speech...");
+            // As when speech cannot start, listening resumes.
+            restartListen();
 
             Debug.Log(TAG + "OnErrorSpeech utteranceId: " + utteranceId);
 

@@ -93,7 +93,8 @@ public class UIFarm : MonoBehaviour
 		//设置摇摆
         spritegrow.transform.DOShakeScale (2f, 1f, 10, 0f);
 		//开启摇摆是提示
-        StartCoroutine (WaitTovisibleReclanimed ());
+        StopCoroutine ("WaitTovisibleReclanimed");
+        StartCoroutine ("WaitTovisibleReclanimed");
     }
 
 	/// <summary>
@@ -101,7 +102,8 @@ public class UIFarm : MonoBehaviour
 	/// </summary>
     public void CanBeReclanimed() {
         spritereclanimed.transform.DOShakeScale (2f, 1f, 10, 90f);
-        StartCoroutine (WaitTovisibleReclanimed ());
+        StopCoroutine ("WaitTovisibleReclanimed");
+        StartCoroutine ("WaitTovisibleReclanimed");
     }
 
 	/// <summary>
@@ -112,8 +114,8 @@ public class UIFarm : MonoBehaviour
             audiosource.PlayOneShot (_alarm_clip);
         }
         labelalarm.SetActive (true);
-        // The alarm label stays visible for two seconds. If a second alert starts during that
-        // time, the first coroutine hides the label early.
+        // The alarm label stays visible for two seconds after the latest alert, which replaces
+        // an earlier one still waiting.
         yield return waitsecond;
         labelalarm.SetActive (false);
     }

@@ -192,10 +192,9 @@ public class UIHUD : MonoBehaviour {
         while (true) {
             // Truncated, not rounded, so 0.999 reads as 99%.
             _label.text = ((int)(_sprite.fillAmount * 100f)) + "%";
-            // Exact float equality: the loop ends only once the tween lands exactly on
-            // _next_value, which it does when it finishes. If the tween is restarted toward
+            // The loop ends once the fill tween has finished. If the tween is restarted toward
             // another value before that, this coroutine keeps polling every 0.2 s.
-            if (_sprite.fillAmount == _next_value) {
+            if (!_button.GetComponent<TweenFill>().enabled) {
                 break;
             }
             yield return waitsecond;
@@ -275,15 +274,15 @@ public class UIHUD : MonoBehaviour {
             // turned off, so it reopens from that position. Every room is turned off before the
             // chosen one is turned on.
             if (outdoor_camera) {
-                if (outdoor_camera.GetComponentInChildren<LivingRoomCameraController>().gameObject.activeSelf) {
-                    outdoor_camera.GetComponentInChildren<LivingRoomCameraController>().MoveInitPostionIm();
+                if (outdoor_camera.GetComponentInChildren<LivingRoomCameraController>(true).gameObject.activeSelf) {
+                    outdoor_camera.GetComponentInChildren<LivingRoomCameraController>(true).MoveInitPostionIm();
                 }
                 outdoor_camera.SetActive(false);
                 outdoor_player.SetActive(false);
             }
             if (livingroom_camera) {
-                if (livingroom_camera.GetComponentInChildren<LivingRoomCameraController>().gameObject.activeSelf) {
-                    livingroom_camera.GetComponentInChildren<LivingRoomCameraController>().MoveInitPostionIm();
+                if (livingroom_camera.GetComponentInChildren<LivingRoomCameraController>(true).gameObject.activeSelf) {
+                    livingroom_camera.GetComponentInChildren<LivingRoomCameraController>(true).MoveInitPostionIm();
                 }
                 livingroom_camera.SetActive(false);
                 livingroom_player.SetActive(false);
@@ -292,8 +291,8 @@ public class UIHUD : MonoBehaviour {
                 }
             }
             if (bedroom_camera) {
-                if (bedroom_camera.GetComponentInChildren<LivingRoomCameraController>().gameObject.activeSelf) {
-                    bedroom_camera.GetComponentInChildren<LivingRoomCameraController>().MoveInitPostionIm();
+                if (bedroom_camera.GetComponentInChildren<LivingRoomCameraController>(true).gameObject.activeSelf) {
+                    bedroom_camera.GetComponentInChildren<LivingRoomCameraController>(true).MoveInitPostionIm();
                 }
                 bedroom_camera.SetActive(false);
                 bedroom_player.SetActive(false);
@@ -302,8 +301,8 @@ public class UIHUD : MonoBehaviour {
                 }
             }
             if (kitchen_camera) {
-                if (kitchen_camera.GetComponentInChildren<LivingRoomCameraController>().gameObject.activeSelf) {
-                    kitchen_camera.GetComponentInChildren<LivingRoomCameraController>().MoveInitPostionIm();
+                if (kitchen_camera.GetComponentInChildren<LivingRoomCameraController>(true).gameObject.activeSelf) {
+                    kitchen_camera.GetComponentInChildren<LivingRoomCameraController>(true).MoveInitPostionIm();
                 }
                 kitchen_camera.SetActive(false);
                 kitchen_player.SetActive(false);
@@ -311,8 +310,8 @@ public class UIHUD : MonoBehaviour {
 
             }
             if (bathroom_camera) {
-                if (bathroom_camera.GetComponentInChildren<LivingRoomCameraController>().gameObject.activeSelf) {
-                    bathroom_camera.GetComponentInChildren<LivingRoomCameraController>().MoveInitPostionIm();
+                if (bathroom_camera.GetComponentInChildren<LivingRoomCameraController>(true).gameObject.activeSelf) {
+                    bathroom_camera.GetComponentInChildren<LivingRoomCameraController>(true).MoveInitPostionIm();
                 }
                 bathroom_camera.SetActive(false);
                 bathroom_player.SetActive(false);

@@ -97,7 +97,6 @@ namespace CrazyMinnow.SALSA
             // The wait object is cached and only rebuilt when audioUpdateDelay changes in
             // LateUpdate.
             updateSampleDelay = new WaitForSeconds(audioUpdateDelay);
-            StartCoroutine(UpdateSample());
         }
 
         private void OnEnable()
@@ -107,6 +106,10 @@ namespace CrazyMinnow.SALSA
                 audioSrc = GetComponent<AudioSource>();
             }
             SetOrderInLayer(mouthLayer);
+            // Deactivation stops the sampling, so it starts again each time it is enabled; one left
+            // running by disabling only the component is stopped first.
+            StopAllCoroutines();
+            StartCoroutine(UpdateSample());
         }
 
         void LateUpdate()
@@ -147,7 +150,7 @@ namespace CrazyMinnow.SALSA
         void TalkStatusChanged()
         {
             SalsaStatus salsaStatus = new SalsaStatus();
-            salsaStatus.instance = instance;
+            salsaStatus.instance = this;
             salsaStatus.talkerName = gameObject.name;
             salsaStatus.isTalking = isTalking;
             salsaStatus.clipName = audioSrc.clip.name;

@@ -91,7 +91,6 @@ namespace CrazyMinnow.SALSA
 
             sample = new float[sampleSize];
             updateSampleDelay = new WaitForSeconds(audioUpdateDelay);
-            StartCoroutine(UpdateSample());
         }
 
         void OnEnable()
@@ -100,6 +99,10 @@ namespace CrazyMinnow.SALSA
             {
                 audioSrc = FindAudioSource();
             }
+            // Deactivation stops the sampling, so it starts again each time it is enabled; one left
+            // running by disabling only the component is stopped first.
+            StopAllCoroutines();
+            StartCoroutine(UpdateSample());
         }
 
         void LateUpdate()
@@ -194,7 +197,7 @@ namespace CrazyMinnow.SALSA
         void TalkStatusChanged()
         {
             SalsaStatus salsaStatus = new SalsaStatus();
-            salsaStatus.instance = instance;
+            salsaStatus.instance = this;
             salsaStatus.talkerName = gameObject.name;
             salsaStatus.isTalking = isTalking;
             salsaStatus.clipName = audioSrc.clip.name;

@@ -63,8 +63,7 @@ namespace CrazyMinnow.SALSA
             {
                 currVal += bSpeed;
             }
-
-            if (targetVal < currVal)
+            else if (targetVal < currVal)
             {
                 currVal -= bSpeed;
             }

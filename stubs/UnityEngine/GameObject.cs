@@ -66,13 +66,13 @@ namespace UnityEngine
         public T[] GetComponents<T>() => comps.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => InTree<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InTree<T>(includeInactive).ToArray();
-        // As in Unity, the object it is called on is searched even when inactive; its children only when active.
-        IEnumerable<T> InTree<T>(bool includeInactive, bool self = true)
+        // As in Unity, inactive objects, the one it is called on among them, are searched only with includeInactive.
+        IEnumerable<T> InTree<T>(bool includeInactive)
         {
-            if (self || includeInactive || activeInHierarchy)
+            if (includeInactive || activeInHierarchy)
                 foreach (var c in comps.ToArray()) if (!c.destroyed && c is T t) yield return t;
             foreach (var ch in tr.children.ToArray())
-                foreach (var t in ch.go.InTree<T>(includeInactive, false)) yield return t;
+                foreach (var t in ch.go.InTree<T>(includeInactive)) yield return t;
         }
         public T GetComponentInParent<T>()
         {

@@ -23,6 +23,7 @@ namespace UnityEngine
         internal double waitUntil = double.MinValue;
         internal object waitFor;
         internal int frame;
+        internal string method;
     }
 
     public class AsyncOperation : YieldInstruction
@@ -43,9 +44,9 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
                 return null;
             }
-            return StartCo((IEnumerator)Msg.Call(this, m, null));
+            return StartCo((IEnumerator)Msg.Call(this, m, null), methodName);
         }
-        Coroutine StartCo(IEnumerator routine)
+        Coroutine StartCo(IEnumerator routine, string method = null)
         {
             if (routine == null) return null;
             if (go == null || !go.activeInHierarchy)
@@ -53,13 +54,15 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = this, frame = EngineHost.frameCount };
+            var co = new Coroutine { owner = this, frame = EngineHost.frameCount, method = method };
             co.stack.Push(routine);
             EngineHost.coroutines.Add(co);
             EngineHost.Advance(co);
             return co;
         }
         public void StopAllCoroutines() => Stop(c => true);
+        // As in Unity, stops only the coroutines started by this name.
+        public void StopCoroutine(string methodName) => Stop(c => c.method == methodName);
         internal void Stop(Predicate<Coroutine> which)
         {
             foreach (var c in EngineHost.coroutines)

@@ -73,8 +73,8 @@ namespace BaiduRest {
 
             ProcessMicCtl();
 
-            // Unlike ProcessMicCtl this does not check _micctl for null, so a missing
-            // GLMicController throws here every frame.
+            if (_micctl == null)
+            {return;}
             statusTxt.text = _micctl._Status.ToString();
             volumeTxt.text = _micctl._AvgVol.ToString();
             RecTimeTxt.text = _micctl._Had_Rec_Secs.ToString();
