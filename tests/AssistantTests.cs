@@ -164,10 +164,11 @@ public class AssistantTests : IDisposable
         Until(() => Listening);
         Assert.Equal(new[] { "OK, a story.", "Fox", "A fox was hungry", "It ate grapes" }, Spoken());
         Assert.Equal(3, Reply);
+        TallStory story = GameObject.Find("TallStory").GetComponent<TallStory>();
         Clear();
-        GameObject.Find("TallStory").GetComponent<TallStory>().doAction();
+        story.doAction();
         Until(() => Spoken().Count == 1);
-        GameObject.Find("TallStory").GetComponent<TallStory>().doAction();   // again while its title is spoken
+        story.doAction();   // again while its title is spoken
         Until(() => Spoken().Count == 3);   // one sentence at a time
         Until(() => Listening);
         Assert.Equal(new[] { "Fox", "Fox", "A fox was hungry", "It ate grapes" }, Spoken());
