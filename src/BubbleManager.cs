@@ -611,9 +611,9 @@ public partial class BubbleManager : MonoBehaviour
                     // in place, its trail effect goes back to the pool, and the next shooter is
                     // loaded. Without this early return a second bubble would be written into the
                     // same boxGrid cell.
-                    if ((bool)createMesh.boxGrid.Get(_shooter.row, _shooter.col))
+                    if (createMesh.boxGrid.Get(_shooter.row, _shooter.col))
                     {
-                        if ((bool)tuoweiEffect)
+                        if (tuoweiEffect)
                         {
                             ballPool.Despawn(tuoweiEffect.transform, ballPool.transform);
                             tuoweiEffect = null;
@@ -637,7 +637,7 @@ public partial class BubbleManager : MonoBehaviour
 
                 // The trail effect is pooled, so it is despawned and nulled here. Skipping this
                 // would leave a trail hanging at the park position and let the pool run dry.
-                if ((bool)tuoweiEffect)
+                if (tuoweiEffect)
                 {
                     ballPool.Despawn(tuoweiEffect.transform, ballPool.transform);
                     tuoweiEffect = null;
