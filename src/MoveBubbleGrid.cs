@@ -160,7 +160,7 @@ public class MoveBubbleGrid : MonoBehaviour {
 				if(bubble != null){
 					Bubble.Type type = bubble.type;
 					// Only types whose numeric value is at most 8 are collected, each once.
-					if(!types.Contains(type)&&(int)bubble.type<=8){
+					if(!types.Contains(type)&&bubble.type<=Bubble.Type.Color8){
 						types.Add(type);
 					}
 				}
@@ -192,7 +192,7 @@ public class MoveBubbleGrid : MonoBehaviour {
             {
                 Bubble bubble = boxGrid[i, j];               
 
-                if (bubble != null && (int)bubble.type <= 8)
+                if (bubble != null && bubble.type <= Bubble.Type.Color8)
                 {
                     bubbles.Add(bubble);
                 }
@@ -216,7 +216,7 @@ public class MoveBubbleGrid : MonoBehaviour {
 				var bubble = boxGrid[i, j];
 				if(bubble != null){
 					Bubble.Type type = bubble.type;
-					if(!types.Contains(type)&&(int)bubble.type<=8){
+					if(!types.Contains(type)&&bubble.type<=Bubble.Type.Color8){
 						types.Add(type);
 					}
 				}
