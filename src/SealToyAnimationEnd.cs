@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class SealToyAnimationEnd : MonoBehaviour
 {
-    SealAnimatedToysControler chihuahuatoyscontroller;
+    SealAnimatedToysControler sealtoyscontroller;
     public string alphabet;
 
     void Start()
     {
-        chihuahuatoyscontroller = FindObjectOfType<SealAnimatedToysControler>();
+        sealtoyscontroller = FindObjectOfType<SealAnimatedToysControler>();
     }
     public void EndAnimation()
     {
         // alphabet is passed as is; only "B" brings up the fish.
-        chihuahuatoyscontroller.HideAction(alphabet);
+        sealtoyscontroller.HideAction(alphabet);
     }
 }
