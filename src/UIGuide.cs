@@ -98,17 +98,17 @@ public class UIGuide : MonoBehaviour
     /// </summary>
     private void ChangePlayerStateValue(Transform _button, float _value, bool _is_first = false) {
         if (_value <= 30) {
-         (_button.FindChild ("SpriteProgressBg") as Transform).gameObject.SetActive (true);
+         _button.FindChild ("SpriteProgressBg").gameObject.SetActive (true);
         }
         else
-        (_button.FindChild ("SpriteProgressBg") as Transform).gameObject.SetActive (false);
+        _button.FindChild ("SpriteProgressBg").gameObject.SetActive (false);
 
         // When _is_first is true, the fill jumps straight to the target, so the tween that follows
         // has zero length and finishes at once.
         if (_is_first) {
-            ((_button.FindChild ("SpriteProgress")) as Transform).GetComponent<UISprite> ().fillAmount = _value / 100;
+            _button.FindChild ("SpriteProgress").GetComponent<UISprite> ().fillAmount = _value / 100;
         }
-        ChangeValue (_button.FindChild ("SpriteProgress"), ((_button.FindChild ("SpriteProgress")) as Transform).GetComponent<UISprite>().fillAmount, _value / 100, false);
+        ChangeValue (_button.FindChild ("SpriteProgress"), _button.FindChild ("SpriteProgress").GetComponent<UISprite>().fillAmount, _value / 100, false);
     }
 
     private void ChangeValue(Transform _button, float _current_value, float _next_value, bool _is_level = false) {
@@ -135,7 +135,7 @@ public class UIGuide : MonoBehaviour
     /// relies on the tween ending on exactly _next_value, or the loop never stops.
     /// </summary>
     IEnumerator ChangeLabelValue(Transform _button, float _next_value) {
-        UILabel _label = (_button.parent.FindChild ("CurrentValue") as Transform).GetComponent<UILabel>();
+        UILabel _label = _button.parent.FindChild ("CurrentValue").GetComponent<UILabel>();
         _label.gameObject.SetActive (true);
         _label.alpha = 1;
         UISprite _sprite = _button.GetComponent<UISprite> ();
