@@ -103,10 +103,10 @@ public class DialogueSpeechToText : MonoBehaviour
             speechPlugin.EnableBeep(false);
             speechPlugin.EnablePartialResult(true);
 
-            int requestCode = 5;
-             // The recognition language comes from PlayerPrefsKey.Locale; requestCode is passed
+            int MAX_RESULTS = 5;
+             // The recognition language comes from PlayerPrefsKey.Locale; MAX_RESULTS is passed
              // through to the plugin unchanged.
-             speechPlugin.StartListeningWithHackExtraLanguage(requestCode,PlayerPrefsKey.Locale);
+             speechPlugin.StartListeningWithHackExtraLanguage(MAX_RESULTS,PlayerPrefsKey.Locale);
         }
         else
         {
