@@ -309,11 +309,7 @@ namespace CrazyMinnow.SALSA
                 var resourceClip = Resources.Load(resourceClipName) as AudioClip;
                 if (resourceClip != null)
                 {
-                    var clip = resourceClip;
-                    if (clip != null)
-                    {
-                        audioClip = clip;
-                    }
+                    audioClip = resourceClip;
                     if (audioSrc)
                     {
                         audioSrc.clip = audioClip;
