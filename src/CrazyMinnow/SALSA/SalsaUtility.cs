@@ -19,30 +19,27 @@ namespace CrazyMinnow.SALSA
         public static float LerpRangeOfMotion(float currentVal, float blendSpeed, float rangeOfMotion, BlendDirection blendDirection)
         {
             var currVal = currentVal;
-            var bSpeed = blendSpeed;
-            var rOfMotion = rangeOfMotion;
-            var bDirection = blendDirection;
 
             currVal = ClampValue(currVal, 100);
 
             // Values above a lowered range step down by the speed each call, whatever the
             // direction, instead of snapping.
-            if (currVal > rOfMotion)
+            if (currVal > rangeOfMotion)
             {
-                currVal -= bSpeed;
+                currVal -= blendSpeed;
             }
             else
             {
-                if (bDirection == BlendDirection.Increment)
+                if (blendDirection == BlendDirection.Increment)
                 {
-                    currVal += bSpeed;
+                    currVal += blendSpeed;
                 }
                 else
                 {
-                    currVal -= bSpeed;
+                    currVal -= blendSpeed;
                 }
 
-                currVal = ClampValue(currVal, rOfMotion);
+                currVal = ClampValue(currVal, rangeOfMotion);
             }
 
             return currVal;
@@ -55,17 +52,16 @@ namespace CrazyMinnow.SALSA
         public static float Lerp3DEyeTracking(float currentVal, float targetVal, float blendSpeed)
         {
             var currVal = currentVal;
-            var bSpeed = blendSpeed;
             
             currVal = ClampValue(currVal, 100);
 
             if (targetVal > currVal)
             {
-                currVal += bSpeed;
+                currVal += blendSpeed;
             }
             else if (targetVal < currVal)
             {
-                currVal -= bSpeed;
+                currVal -= blendSpeed;
             }
 
             currVal = ClampValue(currVal, targetVal);
@@ -82,10 +78,7 @@ namespace CrazyMinnow.SALSA
 
         public static float ClampValue(float currentVal, float rangeOfMotion)
         {
-            float currVal = currentVal;
-            float rOfMotion = rangeOfMotion;
-            currVal = Mathf.Clamp(currVal, 0f, rOfMotion);
-            return currVal;
+            return Mathf.Clamp(currentVal, 0f, rangeOfMotion);
         }
     }
 }
