@@ -14,7 +14,7 @@ public class TallStory : BaseActionDefinition
     /// <summary>
     /// Stories are split into sentences on full stops and spoken one sentence at a time.
     /// </summary>
-    private char[] mEnter = new char[] { '.', };
+    private char[] mSentenceSeparators = new char[] { '.', };
     List<string> story = new List<string>();
     private int tellListIndex;
 
@@ -62,7 +62,7 @@ public class TallStory : BaseActionDefinition
         currentStoryContent = storysList[currentStoryIndex].story;
         // Empty pieces, such as after a final full stop, are skipped, so "A. B." gives two
         // sentences.
-        tempstory = currentStoryContent.Split(mEnter);
+        tempstory = currentStoryContent.Split(mSentenceSeparators);
         foreach (string item in tempstory)
         {
             if (!string.IsNullOrEmpty(item))
@@ -145,7 +145,7 @@ public class TallStory : BaseActionDefinition
     public void SpliteStory()
     {
         string story = storysList[0].story;
-        string[] items = story.Split(mEnter);
+        string[] items = story.Split(mSentenceSeparators);
         foreach (var item in items)
         {
             print("  item =" + item + "aaa");
