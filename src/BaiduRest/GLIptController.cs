@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 namespace BaiduRest {
     /// <summary>
-    /// Drives the GLMicController state cycle NONE → LISTEN → RECORD → PLAY → LISTEN each frame and
+    /// Drives the EnglishGLMicController state cycle NONE → LISTEN → RECORD → PLAY → LISTEN each frame and
     /// shows its status, volume and recorded seconds.
     /// </summary>
     public class GLIptController : MonoBehaviour
