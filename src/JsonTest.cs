@@ -31,8 +31,7 @@ public class JsonTest : MonoBehaviour
 
         if (json.Length > 0)
         {
-            CommanList item = JsonUtility.FromJson<CommanList>(json);
-            return item;
+            return JsonUtility.FromJson<CommanList>(json);
         }
         else
         {
